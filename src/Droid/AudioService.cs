@@ -3,6 +3,7 @@ using Android.Media;
 using bAccessPhone.Interfaces;
 using Application = Android.App.Application;
 
+[assembly: Xamarin.Forms.Dependency(typeof(bAccessPhone.Droid.AudioService))]
 namespace bAccessPhone.Droid
 {
     public class AudioService : IAudio

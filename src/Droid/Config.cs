@@ -2,18 +2,11 @@ using System;
 using Android.App;
 using Android.Content;
 using Android.Content.PM;
-using Android.Graphics;
 using Android.OS;
-using Android.Util;
-using Java.Lang;
-using Java.Nio;
-using Java.Security;
-using Java.Security.Cert;
-using Java.Text;
-using Java.Util;
 using bAccessPhone.Interfaces;
 using bAccessPhone.Droid;
 
+[assembly: Xamarin.Forms.Dependency(typeof(Config))]
 namespace bAccessPhone.Droid
 {
     class Config : IConfig

@@ -2,29 +2,20 @@ using System;
 using Android.App;
 using Android.Content;
 using Android.Content.PM;
-using Android.Runtime;
 using Android.Views;
-using Android.Widget;
 using Android.OS;
 using Xamarin.Essentials;
 using Microsoft.AppCenter.Crashes;
 using System.Linq;
 using Xamarin.Forms.Internals;
-using bAccessPhone.AccesoDatos.DM;
 using Plugin.DownloadManager;
 using System.IO;
 using Microsoft.AppCenter;
 using Microsoft.AppCenter.Analytics;
-using bAccessPhone.bAccessWebReferencia;
-using bAccessPhone.AccesoDatos;
 using bAccessPhone.bAccessRest;
 using System.Diagnostics;
-using Android.Hardware.Display;
 using bAccessPhone.Droid.BroadcastReceiver;
-using bAccessPhone.Core;
 using Newtonsoft.Json;
-using bAccessPhone.bAccessWebReferenciaProduccion;
-using bAccessPhone.bAccessWebReferenciaPilotos;
 
 namespace bAccessPhone.Droid
 {

@@ -5,6 +5,7 @@ using System;
 using bAccessPhone.Interfaces;
 using BatteryStatus = bAccessPhone.Interfaces.BatteryStatus;
 
+[assembly: Xamarin.Forms.Dependency(typeof(bAccessPhone.Droid.bAccessBattery))]
 namespace bAccessPhone.Droid
 {
     /// <summary>

@@ -28,8 +28,7 @@ namespace bAccessPhone.Formularios {
 			// The second argument asks the download manager to let the transfer use a mobile
 			// connection as well as Wi-Fi.
 			DownloadManager.Start(file, true); 
-			// isDownloading starts true and is never reset, so only the first call waits; once a
-			// download has finished, later calls start the download and return at once.
+			isDownloading = true;
 			while(isDownloading)
 			{
 				isDownloading = IsDownloading(file);

@@ -1,0 +1,11 @@
+namespace bAccessPhone.Interfaces
+{
+    public interface IAudio
+    {
+        void PlaySI();
+        void PlayNO(bool bVibrate);
+        void PlayPE(bool bVibrate);
+        void PlayES();
+        void PlayOF();
+    }
+}

@@ -1,0 +1,8 @@
+namespace bAccessPhone.Interfaces
+{
+    public interface IConfig
+    {
+        string DirectorioDB { get; }
+        void Close_app();
+    }
+}

@@ -1,0 +1,9 @@
+using System.Threading.Tasks;
+
+namespace bAccessPhone.Services
+{
+    public interface IQrScanningService
+    {
+        Task<string> ScanAsync();
+    }
+}
