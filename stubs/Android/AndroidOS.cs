@@ -21,6 +21,9 @@ namespace Android.App
     public class Application : Android.Content.Context
     {
         public static Android.Content.Context Context { get; } = new Application();
+
+        // A device gives every app its private files folder, which .NET names Personal ($HOME/Documents here).
+        static Application() => System.IO.Directory.CreateDirectory(Environment.GetFolderPath(Environment.SpecialFolder.Personal, Environment.SpecialFolderOption.DoNotVerify));
     }
 
     public class Activity : Android.Content.Context
@@ -86,7 +89,7 @@ namespace Android.Content
 
         public Java.IO.File GetExternalFilesDir(string type)
         {
-            var home = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
+            var home = Environment.GetFolderPath(Environment.SpecialFolder.UserProfile);
             var dir = System.IO.Path.Combine(home, "Android", "files", (type ?? "").Trim('/'));
             System.IO.Directory.CreateDirectory(dir);
             return new Java.IO.File(dir);
