@@ -74,6 +74,31 @@ namespace bAccessPhone.Tests
         }
 
         [Fact]
+        public void Datos_ExportsAccessesToCsvAndDeletesThem()
+        {
+            using var d = new Dispositivo();
+            d.Envia("scan " + Dispositivo.CodigoSinServidor());
+            d.Envia("scan ENTRADA001");
+            Assert.Contains("lbEntradasTotal: 1", d.Envia("menu Datos"));
+            Assert.Contains("Fichero generado en:", d.Envia("tap btnExportarAccesos"));
+            Assert.Contains(",ENTRADA001,", File.ReadAllText(Path.Combine(d.Descargas, "accesosPDA1.csv")));
+            d.Envia("answer no");
+            Assert.Contains("lbEntradasTotal: 1", d.Envia("tap btDeleteTotal"));
+            string pantalla = d.Envia("tap btDeleteTotal");
+            Assert.Contains("¿Está seguro de eliminar los accesos e incidencias de la base de datos local ? [Si/No] -> Si", pantalla);
+            Assert.Contains("lbEntradasTotal: 0", pantalla);
+        }
+
+        [Fact]
+        public void Battery_IsShownWithItsIcon()
+        {
+            using var d = new Dispositivo();
+            d.Envia("battery 20");
+            d.Espera("lbBateria: 20%");
+            Assert.Contains("imgBateria: bateria4.png", d.Pantalla);
+        }
+
+        [Fact]
         public void ShortCode_IsRefused()
         {
             using var d = new Dispositivo();
