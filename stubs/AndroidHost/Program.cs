@@ -61,13 +61,13 @@ static class Program
                 StandIn.Device.CameraCode = argument;
                 break;
             case "tap":
-                Tap(Find(argument));
+                Tap(Shown(Find(argument)));
                 break;
             case "type":
                 ((Entry)Find(words[1])).Text = words.Length > 2 ? words[2] : "";
                 break;
             case "menu":
-                var menu = (ListView)MainPage.Master.FindByName<Element>("listMenu");
+                var menu = (ListView)Shown(MainPage.Master.FindByName<Element>("listMenu"));
                 menu.SelectedItem = menu.ItemsSource.Cast<MasterPageItem>().First(i => i.Title == argument);
                 break;
             case "back":
@@ -92,6 +92,15 @@ static class Program
 
     static Element Find(string name) =>
         CurrentPage.FindByName<Element>(name) ?? MainPage.Master.FindByName<Element>(name) ?? throw new ArgumentException("no view named " + name);
+
+    // A user reaches only what is visible and enabled.
+    static Element Shown(Element element)
+    {
+        for (Element e = element; e != null; e = e.Parent)
+            if (e is VisualElement visual && (!visual.IsVisible || !visual.IsEnabled))
+                throw new ArgumentException(element.StyleId + " is not shown or not enabled");
+        return element;
+    }
 
     static void Tap(Element element)
     {
