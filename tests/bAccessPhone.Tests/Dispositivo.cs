@@ -69,7 +69,7 @@ namespace bAccessPhone.Tests
             }
         }
 
-        static JObject DatosEjemplo => JObject.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "ejemplo.json")));
+        public static JObject DatosEjemplo => JObject.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "ejemplo.json")));
 
         /// <summary>A configuration code for reader 1 of the example installation, pointing at a port where no server listens.</summary>
         public static string CodigoSinServidor(long idLector = 1) => new Servidor(DatosEjemplo, 9).CodigoConfiguracion(idLector);

@@ -1,4 +1,3 @@
-using System.IO;
 using System.Linq;
 using bAccessServer;
 using Newtonsoft.Json.Linq;
@@ -53,7 +52,7 @@ namespace bAccessPhone.Tests
             Assert.Contains("imgResultado: valido.png", d.Envia("scan 1000120040000300100000004"));
             Assert.Contains("lbAccesosOffline: 1", d.Pantalla);
 
-            var denuevo = new Servidor(JObject.Parse(File.ReadAllText(Path.Combine(System.AppContext.BaseDirectory, "ejemplo.json"))), servidor.Puerto);
+            var denuevo = new Servidor(Dispositivo.DatosEjemplo, servidor.Puerto);
             denuevo.Inicia();
             try
             {
