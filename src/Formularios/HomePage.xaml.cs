@@ -681,6 +681,7 @@ namespace bAccessPhone.Formularios
                         }
                     }
                     App.oServer.ReInicializaConexion();
+                    ActualizaModoLector();
 
                     return true;
                 }

@@ -22,7 +22,9 @@ namespace bAccessPhone.Tests
             {
                 Assert.Contains("No es un código de configuración válido", d.Envia("scan binaryNOESUNCODIGOis"));
                 Assert.Contains("lbJornada: Sin configurar", d.Envia("show"));
-                Assert.Contains("lbJornada: Sin datos del servidor", d.Envia("scan " + Dispositivo.CodigoSinServidor()));
+                string pantalla = d.Envia("scan " + Dispositivo.CodigoSinServidor());
+                Assert.Contains("lbJornada: Sin datos del servidor", pantalla);
+                Assert.Contains("lbModo: Entrada", pantalla);
                 Assert.Contains("lbModo: Salida", d.Envia("scan binarysal"));
                 d.Envia("quit");
                 using var otra = new Dispositivo(d.Home);
