@@ -1,7 +1,7 @@
 // Stand-in for the Android device that runs bAccessPhone: the host's part and no more. It creates
 // MainActivity, calls OnCreate and OnResume, then reads commands from standard input, one a line, and
-// prints the screen after each: scan CODE, camera CODE, tap NAME, type NAME TEXT, menu TITLE, back,
-// answer yes|no, battery PERCENT, show, quit.
+// prints the screen after each: scan CODE, camera CODE, tap NAME, tap LIST ROW, type NAME TEXT,
+// menu TITLE, back, answer yes|no, battery PERCENT, show, quit.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -60,6 +60,11 @@ static class Program
             case "camera":
                 StandIn.Device.CameraCode = argument;
                 break;
+            case "tap" when words.Length > 2:
+                var list = (ListView)Shown(Find(words[1]));
+                var cell = (ViewCell)Row(list, list.ItemsSource.Cast<object>().ElementAt(int.Parse(words[2]) - 1));
+                Tap(Shown(Toggle(cell.View) ?? throw new ArgumentException("no switch in the rows of " + words[1])));
+                break;
             case "tap":
                 Tap(Shown(Find(argument)));
                 break;
@@ -112,6 +117,25 @@ static class Program
         }
     }
 
+    static Switch Toggle(Element element) =>
+        element as Switch ?? ((IElementController)element).LogicalChildren.Select(Toggle).FirstOrDefault(s => s != null);
+
+    // The list's renderer: one cell per item of the list's current ItemsSource, made from its
+    // ItemTemplate and bound to that item when the row is first printed or tapped.
+    static readonly Dictionary<ListView, (IEnumerable Source, Dictionary<object, Cell> Cells)> rows = new Dictionary<ListView, (IEnumerable, Dictionary<object, Cell>)>();
+
+    static Cell Row(ListView list, object item)
+    {
+        if (!rows.TryGetValue(list, out var shown) || shown.Source != list.ItemsSource)
+            rows[list] = shown = (list.ItemsSource, new Dictionary<object, Cell>(ReferenceEqualityComparer.Instance));
+        if (!shown.Cells.TryGetValue(item, out Cell cell))
+        {
+            shown.Cells[item] = cell = (Cell)list.ItemTemplate.CreateContent();
+            cell.BindingContext = item;
+        }
+        return cell;
+    }
+
     static void PrintScreen()
     {
         var screen = new StringBuilder();
@@ -155,8 +179,7 @@ static class Program
             case ListView list:
                 foreach (object item in list.ItemsSource ?? new object[0])
                 {
-                    var cell = (Cell)list.ItemTemplate.CreateContent();
-                    cell.BindingContext = item;
+                    Cell cell = Row(list, item);
                     var row = new StringBuilder();
                     if (cell is TextCell text) row.Append(text.Text);
                     if (cell is ViewCell view) row.Append(string.Join(" ", Texts(view.View)));

@@ -51,11 +51,11 @@ namespace bAccessPhone.Tests
             return Pantalla = LeePantalla();
         }
 
-        /// <summary>Shows the screen again until it holds the text (the server cycle runs every few seconds).</summary>
-        public string Espera(string texto, int segundos = 30)
+        /// <summary>Sends the order (by default shows the screen again) until the screen holds the text (the server cycle runs every few seconds).</summary>
+        public string Espera(string texto, int segundos = 30, string orden = "show")
         {
             for (DateTime limite = DateTime.Now.AddSeconds(segundos); !Pantalla.Contains(texto) && DateTime.Now < limite; Thread.Sleep(300))
-                Envia("show");
+                Envia(orden);
             Assert.Contains(texto, Pantalla);
             return Pantalla;
         }

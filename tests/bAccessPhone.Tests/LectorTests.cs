@@ -1,9 +1,10 @@
 using System.IO;
+using bAccessServer;
 using Xunit;
 
 namespace bAccessPhone.Tests
 {
-    /// <summary>The reader's own jobs, with no server: start, configuration, entries, exits, clicker, back.</summary>
+    /// <summary>The reader's own jobs, with no server but for the lists: start, configuration, entries, exits, clicker, Datos, back.</summary>
     public class LectorTests
     {
         [Fact]
@@ -89,6 +90,26 @@ namespace bAccessPhone.Tests
             string pantalla = d.Envia("tap btDeleteTotal");
             Assert.Contains("¿Está seguro de eliminar los accesos e incidencias de la base de datos local ? [Si/No] -> Si", pantalla);
             Assert.Contains("lbEntradasTotal: 0", pantalla);
+        }
+
+        [Fact]
+        public void Datos_DeletesTheTickedListAndItsCodes()
+        {
+            Servidor servidor = Dispositivo.ServidorEjemplo();
+            try
+            {
+                using var d = new Dispositivo();
+                d.Envia("scan " + servidor.CodigoConfiguracion(1));
+                d.Espera("lbJornada: Concierto de verano");
+                d.Espera("row listasNegras: Anuladas 1", orden: "menu Datos");
+                Assert.Contains("row listasNegras: Anuladas 1    [on]", d.Envia("tap listasNegras 1"));
+                Assert.DoesNotContain("row listasNegras", d.Envia("tap btEliminarLN"));
+                d.Envia("menu Inicio");
+                string pantalla = d.Envia("scan 3000120040000300100000008");
+                Assert.DoesNotContain("lbEtiqueta: Entrada anulada", pantalla);
+                Assert.Contains("imgResultado: valido.png", pantalla);
+            }
+            finally { servidor.Detiene(); }
         }
 
         [Fact]

@@ -29,8 +29,7 @@ namespace bAccessPhone.Tests
                 Assert.Contains("row listaZonas: Pista", programacion);
                 Assert.DoesNotContain("Grada", programacion);
                 Assert.Contains("BTK Entrada Pista", programacion);
-                d.Envia("menu Datos");
-                d.Espera("row listasBlancas: Invitados 2");
+                d.Espera("row listasBlancas: Invitados 2", orden: "menu Datos");
                 Assert.Contains("row listasNegras: Anuladas 1", d.Pantalla);
                 d.Envia("menu Inicio");
                 string pantalla = d.Envia("scan INV0001");
@@ -90,8 +89,7 @@ namespace bAccessPhone.Tests
             {
                 using var d = Configurado(servidor);
                 d.Espera("lbJornada: Concierto de verano");
-                d.Envia("menu Datos");
-                d.Espera("row listasNegras: Anuladas 1");
+                d.Espera("row listasNegras: Anuladas 1", orden: "menu Datos");
                 d.Envia("menu Inicio");
 
                 string pantalla = d.Envia("scan 1000120040000300100000004");
