@@ -98,9 +98,7 @@ namespace bAccessPhone.Tests
             Servidor servidor = Dispositivo.ServidorEjemplo();
             try
             {
-                using var d = new Dispositivo();
-                d.Envia("scan " + servidor.CodigoConfiguracion(1));
-                d.Espera("lbJornada: Concierto de verano");
+                using var d = ServidorTests.Configurado(servidor);
                 d.Espera("row listasNegras: Anuladas 1", orden: "menu Datos");
                 Assert.Contains("row listasNegras: Anuladas 1    [on]", d.Envia("tap listasNegras 1"));
                 Assert.DoesNotContain("row listasNegras", d.Envia("tap btEliminarLN"));

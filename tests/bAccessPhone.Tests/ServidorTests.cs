@@ -8,7 +8,7 @@ namespace bAccessPhone.Tests
     /// <summary>The reader kept in step with the server stand-in (stubs/bAccessServer, example data), and the rules NegAcceso applies to what it sent.</summary>
     public class ServidorTests
     {
-        static Dispositivo Configurado(Servidor servidor, long idLector = 1, string androidId = "terminal-a")
+        internal static Dispositivo Configurado(Servidor servidor, long idLector = 1, string androidId = "terminal-a")
         {
             var d = new Dispositivo(androidId: androidId);
             d.Envia("scan " + servidor.CodigoConfiguracion(idLector));
