@@ -61,8 +61,8 @@ namespace bAccessPhone
                  // Local data is kept only when the configuration code starts with "binary" and
                  // ends with "is", ignoring case; any other non-null code wipes all offline data
                  // and resets the reader identity.
-                 if (oConfiguracion.objXMLConfig.CodigoConfiguracion.Substring(0, 6).ToLower() == "binary" &&
-                 oConfiguracion.objXMLConfig.CodigoConfiguracion.Substring(oConfiguracion.objXMLConfig.CodigoConfiguracion.Length - 2, 2).ToLower() == "is")
+                 if (oConfiguracion.objXMLConfig.CodigoConfiguracion.ToLower().StartsWith("binary", StringComparison.Ordinal) &&
+                 oConfiguracion.objXMLConfig.CodigoConfiguracion.ToLower().EndsWith("is", StringComparison.Ordinal))
                 {
                     CargaDatosIniciales();
                 }
@@ -204,7 +204,7 @@ namespace bAccessPhone
                 if (MPage1.CurrentPage.GetType() == Page.GetType())
                 {
                     Page = (HomePage)MPage1.CurrentPage;                    
-                    Page.MensajeSalir();
+                    Page.MuestraMensaje(stCodigo + "\n" + stRespuesta);
                 }
             }
         }

@@ -34,9 +34,8 @@ namespace bAccessPhone.BaseDatos
             }
             catch (Exception ex)
             {
-                // The exception is swallowed without logging. A failed insert, for example a
-                // duplicate key, leaves no trace and the caller is not told.
-                string msg = ex.Message;
+                // A failed insert, for example a duplicate key, is logged; the caller is not told.
+                App.Log("DACConfiguracion InsertConfiguracion ERR:" + ex.Message);
             }
         }
         /// <summary>
@@ -191,11 +190,16 @@ namespace bAccessPhone.BaseDatos
                 }
                 else
                 {
-                    App.connection.Execute("CREATE TABLE \"CTipoDocumentoJornada_\" (\"idTipoDocumento\" INTEGER NOT NULL , \"idJornada\" INTEGER NOT NULL , \"codigoEvento\" VARCHAR(5), \"codigoSesion\" VARCHAR(5), \"codigoDia\" VARCHAR(5), \"codigoPase\" VARCHAR(5), \"codigoZona\" VARCHAR(5), \"bLista\" BOOL, \"bReplica\" BOOL, \"bListaServer\" BOOL, \"bControlRepetidos\" BOOL, \"ConexionOperador\" INTEGER, \"Descripcion\" VARCHAR(100), \"bVerificar\" BOOL, \"idTipoProducto\" INTEGER, \"Etiqueta\" VARCHAR(30),  \"bVerificarFecha\" BOOL,  \"CodigoOperador\" VARCHAR(3), \"numAccesos\" INTEGER DEFAULT 1, PRIMARY KEY (\"idTipoDocumento\", \"idJornada\", \"codigoSesion\"))");
-                    App.connection.Execute("INSERT INTO \"CTipoDocumentoJornada_\" (\"idTipoDocumento\", \"idJornada\", \"codigoEvento\", \"codigoSesion\", \"codigoDia\", \"codigoPase\", \"codigoZona\", \"bLista\", \"bReplica\", \"bListaServer\", \"bControlRepetidos\", \"ConexionOperador\", \"Descripcion\", \"bVerificar\", \"idTipoProducto\", \"Etiqueta\", \"bVerificarFecha\", \"CodigoOperador\",\"numAccesos\") select \"idTipoDocumento\", \"idJornada\", \"codigoEvento\", \"codigoSesion\", \"codigoDia\", \"codigoPase\", \"codigoZona\", \"bLista\", \"bReplica\", \"bListaServer\", \"bControlRepetidos\", \"ConexionOperador\", \"Descripcion\", \"bVerificar\", \"idTipoProducto\", \"Etiqueta\", \"bVerificarFecha\", \"CodigoOperador\",\"numAccesos\" from \"CTipoDocumentoJornada\"");
-                    App.connection.Execute("DROP TABLE \"CTipoDocumentoJornada\"");
-                    // The rename must come after the drop, because the target name has to be free.
-                    App.connection.Execute("ALTER TABLE \"CTipoDocumentoJornada_\" RENAME TO \"CTipoDocumentoJornada\";");
+                    // The copy, drop and rename run as one transaction, so a failure partway
+                    // leaves the table as it was.
+                    App.connection.RunInTransaction(() =>
+                    {
+                        App.connection.Execute("CREATE TABLE \"CTipoDocumentoJornada_\" (\"idTipoDocumento\" INTEGER NOT NULL , \"idJornada\" INTEGER NOT NULL , \"codigoEvento\" VARCHAR(5), \"codigoSesion\" VARCHAR(5), \"codigoDia\" VARCHAR(5), \"codigoPase\" VARCHAR(5), \"codigoZona\" VARCHAR(5), \"bLista\" BOOL, \"bReplica\" BOOL, \"bListaServer\" BOOL, \"bControlRepetidos\" BOOL, \"ConexionOperador\" INTEGER, \"Descripcion\" VARCHAR(100), \"bVerificar\" BOOL, \"idTipoProducto\" INTEGER, \"Etiqueta\" VARCHAR(30),  \"bVerificarFecha\" BOOL,  \"CodigoOperador\" VARCHAR(3), \"numAccesos\" INTEGER DEFAULT 1, PRIMARY KEY (\"idTipoDocumento\", \"idJornada\", \"codigoSesion\"))");
+                        App.connection.Execute("INSERT INTO \"CTipoDocumentoJornada_\" (\"idTipoDocumento\", \"idJornada\", \"codigoEvento\", \"codigoSesion\", \"codigoDia\", \"codigoPase\", \"codigoZona\", \"bLista\", \"bReplica\", \"bListaServer\", \"bControlRepetidos\", \"ConexionOperador\", \"Descripcion\", \"bVerificar\", \"idTipoProducto\", \"Etiqueta\", \"bVerificarFecha\", \"CodigoOperador\",\"numAccesos\") select \"idTipoDocumento\", \"idJornada\", \"codigoEvento\", \"codigoSesion\", \"codigoDia\", \"codigoPase\", \"codigoZona\", \"bLista\", \"bReplica\", \"bListaServer\", \"bControlRepetidos\", \"ConexionOperador\", \"Descripcion\", \"bVerificar\", \"idTipoProducto\", \"Etiqueta\", \"bVerificarFecha\", \"CodigoOperador\",\"numAccesos\" from \"CTipoDocumentoJornada\"");
+                        App.connection.Execute("DROP TABLE \"CTipoDocumentoJornada\"");
+                        // The rename must come after the drop, because the target name has to be free.
+                        App.connection.Execute("ALTER TABLE \"CTipoDocumentoJornada_\" RENAME TO \"CTipoDocumentoJornada\";");
+                    });
                 }
 
                 if(!App.TableExists<CTipoDocumentoJornada3>())

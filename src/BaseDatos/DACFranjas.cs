@@ -56,18 +56,17 @@ namespace bAccessPhone.BaseDatos
             CFranjas oFranja;
             try
             {
-                // LastOrDefault works on table order, not on hora. The slots are assumed to have
-                // been inserted in ascending time for "last started" to hold; for example, with
-                // slots at 08:00, 12:00 and 18:00, at 13:10 it returns 12:00.
-                oFranja =  App.connection.Table<CFranjas>().LastOrDefault(c => c.hora.Hour < DateTime.Now.Hour || (c.hora.Hour == DateTime.Now.Hour && c.hora.Minute <= DateTime.Now.Minute));
+                // The slots are ordered by hora, so the last match is the last started; for example,
+                // with slots at 08:00, 12:00 and 18:00, at 13:10 it returns 12:00.
+                oFranja =  App.connection.Table<CFranjas>().OrderBy(c => c.hora).LastOrDefault(c => c.hora.Hour < DateTime.Now.Hour || (c.hora.Hour == DateTime.Now.Hour && c.hora.Minute <= DateTime.Now.Minute));
                 if(oFranja == null)
                 {
-                    oFranja = App.connection.Table<CFranjas>().Last();
+                    oFranja = App.connection.Table<CFranjas>().OrderBy(c => c.hora).Last();
                     // If no slot matched, the current time is earlier than every slot, so the
                     // first row is returned. This comparison only checks the hour.
                     if(DateTime.Now.Hour < oFranja.hora.Hour)
                     {
-                        return App.connection.Table<CFranjas>().First();
+                        return App.connection.Table<CFranjas>().OrderBy(c => c.hora).First();
                     }
                 }
               

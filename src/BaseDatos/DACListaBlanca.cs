@@ -7,7 +7,7 @@ namespace bAccessPhone.BaseDatos
 {
     /// <summary>
     /// Allowed-code list. Writes are serialised on App.collisionLock, and the insert and delete
-    /// paths retry until they succeed.
+    /// paths retry until they succeed or break a constraint.
     /// </summary>
     public class DACListaBlanca : IDisposable
     {
@@ -40,8 +40,6 @@ namespace bAccessPhone.BaseDatos
                 App.Log("DACListaBlanca InsertListaBlanca idLista:" + oListaBlanca.idLista.ToString() + " Codigo:" + oListaBlanca.Codigo + " ERR:" + ex.Message);
                 bReintenta = true;
             }
-            // There is no retry limit. A failure that never clears, such as a duplicate key,
-            // blocks this thread forever, logging every 200 ms.
             while(bReintenta)
             {
                 bReintenta=  ReintentaSentenciaSQL(stSQL, parametros);
@@ -50,7 +48,7 @@ namespace bAccessPhone.BaseDatos
         }
         /// <summary>
         /// Runs the statement once more, after a 200 ms pause and under the lock. It returns true
-        /// while it still fails, so callers loop on the result.
+        /// while it still fails for any reason but a constraint, so callers loop on the result.
         /// </summary>
         private bool ReintentaSentenciaSQL(string stSQL, params object[] parametros)
         {
@@ -68,23 +66,23 @@ namespace bAccessPhone.BaseDatos
             catch(Exception ex)
             {
                 App.Log("Error en reintento SQL: " + stSQL + " ERR:" + ex.Message);
-                bReintenta = true;
+                bReintenta = !(ex is SQLiteException oEx && oEx.Result == SQLite3.Result.Constraint);
             }
             return bReintenta;
         }
 
         /// <summary>
-        /// Rows are inserted one by one with no transaction. On a failure, only the failing row is
-        /// retried, and the remaining rows of the list are never inserted.
+        /// Rows are inserted one by one with no transaction. A failing row is retried before the
+        /// next one is inserted.
         /// </summary>
         public void InsertListaBlanca(List<CListaBlanca> lsListaBlanca)
         {
             bool bReintenta = false;
             string stSQL = string.Empty;
             object[] parametros = new object[0];
-            try
+            foreach (CListaBlanca oListaBlanca in lsListaBlanca)
             {
-                foreach (CListaBlanca oListaBlanca in lsListaBlanca)
+                try
                 {
                     stSQL = "Insert into CListaBlanca  (Codigo, idLista,idJornada,idTipo, idTipoDocumento,mensaje) values(?,?,?,?,?,?);";
                     parametros = new object[] { oListaBlanca.Codigo, oListaBlanca.idLista, oListaBlanca.idJornada, oListaBlanca.idTipo, oListaBlanca.idTipoDocumento, oListaBlanca.mensaje };
@@ -94,15 +92,15 @@ namespace bAccessPhone.BaseDatos
                         App.connection.Execute(stSQL, parametros);
                     }
                 }
-            }
-            catch (Exception ex)
-            {
-                App.Log("DACListaBlanca InsertListaBlanca (lsListaBlanaca)  ERR:" + ex.Message);
-                bReintenta = true;
-            }
-            while (bReintenta)
-            {
-                bReintenta = ReintentaSentenciaSQL(stSQL, parametros);
+                catch (Exception ex)
+                {
+                    App.Log("DACListaBlanca InsertListaBlanca (lsListaBlanaca)  ERR:" + ex.Message);
+                    bReintenta = true;
+                }
+                while (bReintenta)
+                {
+                    bReintenta = ReintentaSentenciaSQL(stSQL, parametros);
+                }
             }
 
         }
@@ -250,9 +248,7 @@ namespace bAccessPhone.BaseDatos
             // idJornada 0 marks codes valid in any jornada, so they match alongside the requested
             // one.
             stSQL = stSQL + " and idJornada in (0," + idJornada.ToString() + ")";
-            // First throws when no row matches. An unknown code therefore surfaces as an exception
-            // rather than null, unlike VerificaCodigoListaNegra.
-            return   App.connection.Query<CListaBlanca>(stSQL, Codigo).First();
+            return   App.connection.Query<CListaBlanca>(stSQL, Codigo).FirstOrDefault();
         }
 
         public void Dispose()

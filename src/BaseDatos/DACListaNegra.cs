@@ -6,8 +6,8 @@ using System.Linq;
 namespace bAccessPhone.BaseDatos
 {
     /// <summary>
-    /// Blocked-code list. It mirrors DACListaBlanca's retry scheme, with unbounded retries every
-    /// 200 ms under App.collisionLock.
+    /// Blocked-code list. It mirrors DACListaBlanca's retry scheme, retrying every 200 ms under
+    /// App.collisionLock until the statement succeeds or breaks a constraint.
     /// </summary>
     public class DACListaNegra : IDisposable
     {
@@ -32,7 +32,7 @@ namespace bAccessPhone.BaseDatos
             catch (Exception ex)
             {
                 App.Log("Error en reintento SQL: " + stSQL + " ERR:" + ex.Message);
-                bReintenta = true;
+                bReintenta = !(ex is SQLiteException oEx && oEx.Result == SQLite3.Result.Constraint);
             }
             return bReintenta;
         }
@@ -61,8 +61,6 @@ namespace bAccessPhone.BaseDatos
             }
             while (bReintenta)
             {
-                // The same endless retry as for the allowed list: a duplicate (idJornada, Codigo,
-                // idTipo) keeps this loop running.
                 bReintenta = ReintentaSentenciaSQL(stSQL, parametros);
             }
 
@@ -138,9 +136,11 @@ namespace bAccessPhone.BaseDatos
         /// </summary>
         public void DeleteListaNegra()
         {
-            // This runs outside App.collisionLock, unlike the other deletes here, and is not
-            // retried on failure.
-            App.connection.DeleteAll<CListaNegra>();
+            // Unlike the other deletes here, this is not retried on failure.
+            lock (App.collisionLock)
+            {
+                App.connection.DeleteAll<CListaNegra>();
+            }
         }
         /// <summary>
         /// Método que obtiene el número de registros de la lista negra

@@ -209,10 +209,10 @@ namespace bAccessPhone.Droid
             Application.Context.RegisterReceiver(_broadcastReceiverZebra, zebraFilter);
         }
 
-        protected override void OnDestroy()
+        protected override void OnPause()
         {
-            base.OnDestroy();
-            // Unregister receiver
+            base.OnPause();
+            // Unregister receiver, as OnResume registers it again
             Application.Context.UnregisterReceiver(_broadcastReceiver);
             Application.Context.UnregisterReceiver(_broadcastReceiverRCV);
             Application.Context.UnregisterReceiver(_broadcastReceiverSunmi);

@@ -160,9 +160,9 @@ namespace bAccessPhone.Formularios
             {
                 lbTitListasNegras.IsVisible = true;
                 lbTitSinListas.IsVisible = false;
-                // Page count is numTotal / 8 + 1 with eight lists per page. For example, 17 lists
-                // give 3 pages, and 16 also give 3. With numTotal 0 this branch is not reached.
-                lbMasLN.Text = indice + "/" + (numTotal / 8 + 1);
+                // Page count is numTotal / 8 rounded up with eight lists per page. For example, 17
+                // lists give 3 pages, and 16 give 2. With numTotal 0 this branch is not reached.
+                lbMasLN.Text = indice + "/" + ((numTotal + 7) / 8);
                 listasNegras.IsVisible = true;
                 btMasLN.IsVisible = true;
                 lbMasLN.IsVisible = true;
@@ -195,8 +195,8 @@ namespace bAccessPhone.Formularios
             {
                 lbTitSinListas.IsVisible = false;
                 lbTitListasBlancas.IsVisible = true;
-                // Same page-count formula as the black lists: 8 lists give "1/2", 7 give "1/1".
-                lbMasLB.Text = indice + "/" + (numTotal / 8 + 1);
+                // Same page-count formula as the black lists: 8 lists give "1/1", 9 give "1/2".
+                lbMasLB.Text = indice + "/" + ((numTotal + 7) / 8);
                 listasBlancas.IsVisible = true;
                 btMasLB.IsVisible = true;
                 lbMasLB.IsVisible = true;
@@ -329,7 +329,7 @@ namespace bAccessPhone.Formularios
                 // The counter holds the next 0-based page to fetch, so reaching the page count
                 // means the last page is on screen, and it wraps to page 0. With 17 lists, pages
                 // 0, 1, 2 load, then back to 0.
-                if (indiceLN == numTotalLN / 8 + 1)
+                if (indiceLN == (numTotalLN + 7) / 8)
                 {
                     indiceLN = 0;
                 }
@@ -337,7 +337,7 @@ namespace bAccessPhone.Formularios
                 indiceLN++;
             }
             // Read after the increment, so it shows the 1-based page just loaded.
-            lbMasLN.Text = indiceLN + "/" + (numTotalLN / 8 + 1);
+            lbMasLN.Text = indiceLN + "/" + ((numTotalLN + 7) / 8);
         }
         
         private void BtMasLB_Clicked(object sender, EventArgs e)
@@ -345,14 +345,14 @@ namespace bAccessPhone.Formularios
             using (DACNombreListaBlanca DBNLB = new DACNombreListaBlanca())
             {
                 // Same wrap-around as BtMasLN_Clicked, applied to the white-list counter.
-                if (indiceLB == numTotalLB / 8 + 1)
+                if (indiceLB == (numTotalLB + 7) / 8)
                 {
                     indiceLB = 0;
                 }
                 listasBlancas.ItemsSource = DBNLB.GetNombreListaBlanca(indiceLB);
                 indiceLB++;
             }
-            lbMasLB.Text = indiceLB + "/" + (numTotalLB / 8 + 1);
+            lbMasLB.Text = indiceLB + "/" + ((numTotalLB + 7) / 8);
         }
         
 

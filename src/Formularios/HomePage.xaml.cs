@@ -626,21 +626,11 @@ namespace bAccessPhone.Formularios
                 if (codigo.Substring(0,6).ToLower() == "binary" 
                     && codigo.Substring(codigo.Length-2, 2).ToLower() == "is")
                 {
-                    App.oConfiguracion.objXMLConfig.CodigoConfiguracion = string.Empty;
-                    App.oConfiguracion.objXMLConfig.idInstalacion = 0;
-                    App.oConfiguracion.objXMLConfig.IPServidor = String.Empty;
-                    App.oConfiguracion.objXMLConfig.idJornada = 0;
-                    App.oConfiguracion.objXMLConfig.DescriJornada = string.Empty;
-                    App.oConfiguracion.objXMLConfig.strPuerta = String.Empty;
-                    App.oConfiguracion.objXMLConfig.strLector = String.Empty;
-                    
-
                     codigo = codigo.Substring(6);                    
                     codigo = codigo.Substring(0, codigo.Length - 2);
                     
                     int iLenIP = int.Parse(codigo.Substring(codigo.Length - 3, 3));
                     codigo = codigo.Substring(0, codigo.Length - 3);
-                    App.oConfiguracion.objXMLConfig.CodigoConfiguracion = codOriginal;                    
                     codigo = DesencriptarCodigo(codigo);
 
                     if (App.oConfiguracion.objXMLConfig.idInstalacion != long.Parse(codigo.Substring(0, 4)))
@@ -648,6 +638,14 @@ namespace bAccessPhone.Formularios
                         EliminaTodosDatos();
                     }
 
+                    App.oConfiguracion.objXMLConfig.CodigoConfiguracion = string.Empty;
+                    App.oConfiguracion.objXMLConfig.idInstalacion = 0;
+                    App.oConfiguracion.objXMLConfig.IPServidor = String.Empty;
+                    App.oConfiguracion.objXMLConfig.idJornada = 0;
+                    App.oConfiguracion.objXMLConfig.DescriJornada = string.Empty;
+                    App.oConfiguracion.objXMLConfig.strPuerta = String.Empty;
+                    App.oConfiguracion.objXMLConfig.strLector = String.Empty;
+                    App.oConfiguracion.objXMLConfig.CodigoConfiguracion = codOriginal;                    
                     App.oConfiguracion.objXMLConfig.idInstalacion = long.Parse(codigo.Substring(0, 4));
                     if (long.Parse(codigo.Substring(4, 3)) != 999)
                     {

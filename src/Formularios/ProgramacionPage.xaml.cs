@@ -56,9 +56,9 @@ namespace bAccessPhone.Formularios
             }
             else
             {
-                // Page count is numTotal / 8 + 1, so pages hold eight rows; with 16 rows this
-                // shows "1/3", one page more than the rows fill.
-                lbMas.Text = indice.ToString() + "/" + ((numTotal / 8) + 1).ToString();
+                // Page count is numTotal / 8 rounded up, so pages hold eight rows; with 16 rows
+                // this shows "1/2".
+                lbMas.Text = indice.ToString() + "/" + ((numTotal + 7) / 8).ToString();
                 btMas.IsVisible = true;
                 lbMas.IsVisible = true;
                 lbTitSinprogramacion.IsVisible = false;
@@ -71,14 +71,14 @@ namespace bAccessPhone.Formularios
             {
                 // When indice reaches the page count it wraps to 0, so the next tap shows the
                 // first page again and the label reads "1/N".
-                if (indice == (numTotal / 8) + 1)
+                if (indice == (numTotal + 7) / 8)
                 {
                     indice = 0;
                 }
                 listaProductos.ItemsSource = _Product.GetTiposDocumentoJornada(indice);
                 indice++;
             }
-            lbMas.Text = indice.ToString() + "/" + ((numTotal / 8) + 1).ToString();
+            lbMas.Text = indice.ToString() + "/" + ((numTotal + 7) / 8).ToString();
         }
 
         async void BtEliminar_Clicked(object sender, System.EventArgs e)

@@ -480,12 +480,6 @@ namespace bAccessPhone.Negocio
                                 Etiqueta = Etiqueta2;
                             }
                         }
-                        else
-                        {
-                            // A listed code whose list has no message returns 0 here, even though
-                            // the type was found.
-                            iRet = 0;
-                        }
                     }
                     else
                     {
@@ -926,8 +920,8 @@ namespace bAccessPhone.Negocio
                 {
                     _DACComun.ExecuteSQL(sqlInsert);
                 }
-                oNombreListaBlanca.descripcion.Replace(",", "-").Replace("'", "");
-                oNombreListaBlanca.Mensaje.Replace(",", "-").Replace("'", "");
+                oNombreListaBlanca.descripcion = oNombreListaBlanca.descripcion.Replace(",", "-").Replace("'", "");
+                oNombreListaBlanca.Mensaje = oNombreListaBlanca.Mensaje.Replace(",", "-").Replace("'", "");
                 using (DACNombreListaBlanca _DACNombreListaBlanca = new DACNombreListaBlanca())
                 {
                     _DACNombreListaBlanca.InsertNombreListaBlanca(oNombreListaBlanca);
@@ -956,8 +950,8 @@ namespace bAccessPhone.Negocio
                 {
                     _DACComun.ExecuteSQL(sqlInsert);
                 }
-                oNombreListaNegra.descripcion.Replace(",", "-").Replace("'", "");
-                oNombreListaNegra.Mensaje.Replace(",", "-").Replace("'", "");
+                oNombreListaNegra.descripcion = oNombreListaNegra.descripcion.Replace(",", "-").Replace("'", "");
+                oNombreListaNegra.Mensaje = oNombreListaNegra.Mensaje.Replace(",", "-").Replace("'", "");
                 using (DACNombreListaNegra _DACNombreListaNegra = new DACNombreListaNegra())
                 {
                     _DACNombreListaNegra.InsertNombreListaNegra(oNombreListaNegra);

@@ -36,6 +36,7 @@ namespace Android.App
 
         protected virtual void OnCreate(Android.OS.Bundle savedInstanceState) { }
         protected virtual void OnResume() { }
+        protected virtual void OnPause() { }
         protected virtual void OnDestroy() { }
         public virtual void OnConfigurationChanged(Android.Content.Res.Configuration newConfig) { }
         public virtual void OnBackPressed() => Finish();
@@ -44,6 +45,7 @@ namespace Android.App
         // What the device does to an activity: the host calls these.
         public void PerformCreate(Android.OS.Bundle bundle) => OnCreate(bundle);
         public void PerformResume() => OnResume();
+        public void PerformPause() => OnPause();
         public void PerformDestroy() => OnDestroy();
     }
 }

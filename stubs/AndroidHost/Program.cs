@@ -1,7 +1,7 @@
 // Stand-in for the Android device that runs bAccessPhone: the host's part and no more. It creates
 // MainActivity, calls OnCreate and OnResume, then reads commands from standard input, one a line, and
 // prints the screen after each: scan CODE, camera CODE, tap NAME, tap LIST ROW, type NAME TEXT,
-// menu TITLE, back, answer yes|no, battery PERCENT, show, quit.
+// menu TITLE, back, away, answer yes|no, battery PERCENT, show, quit.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -44,7 +44,7 @@ static class Program
             }
             PrintScreen();
         }
-        StandIn.MainThread.Invoke(() => activity.PerformDestroy());
+        StandIn.MainThread.Invoke(() => { activity.PerformPause(); activity.PerformDestroy(); });
         return 0;
     }
 
@@ -74,6 +74,10 @@ static class Program
             case "menu":
                 var menu = (ListView)Shown(MainPage.Master.FindByName<Element>("listMenu"));
                 menu.SelectedItem = menu.ItemsSource.Cast<MasterPageItem>().First(i => i.Title == argument);
+                break;
+            case "away":
+                activity.PerformPause();
+                activity.PerformResume();
                 break;
             case "back":
                 activity.OnBackPressed();

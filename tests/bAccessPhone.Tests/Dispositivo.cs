@@ -74,10 +74,10 @@ namespace bAccessPhone.Tests
         /// <summary>A configuration code for reader 1 of the example installation, pointing at a port where no server listens.</summary>
         public static string CodigoSinServidor(long idLector = 1) => new Servidor(DatosEjemplo, 9).CodigoConfiguracion(idLector);
 
-        /// <summary>The server stand-in with the example data, on a free loopback port that a configuration code can carry (four digits).</summary>
-        public static Servidor ServidorEjemplo()
+        /// <summary>The server stand-in with the example data, or the data given, on a free loopback port that a configuration code can carry (four digits).</summary>
+        public static Servidor ServidorEjemplo(JObject datos = null)
         {
-            JObject datos = DatosEjemplo;
+            datos ??= DatosEjemplo;
             for (var azar = new Random(); ; )
             {
                 var servidor = new Servidor(datos, azar.Next(2000, 9999));

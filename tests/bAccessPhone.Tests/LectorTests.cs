@@ -26,6 +26,11 @@ namespace bAccessPhone.Tests
                 string pantalla = d.Envia("scan " + Dispositivo.CodigoSinServidor());
                 Assert.Contains("lbJornada: Sin datos del servidor", pantalla);
                 Assert.Contains("lbModo: Entrada", pantalla);
+                // the same installation again keeps the local data, and a malformed code leaves the configuration in force
+                d.Envia("scan ENTRADA001");
+                d.Envia("scan " + Dispositivo.CodigoSinServidor());
+                Assert.Contains("imgResultado: repetido.png", d.Envia("scan ENTRADA001"));
+                d.Envia("scan binaryNOESUNCODIGOis");
                 Assert.Contains("lbModo: Salida", d.Envia("scan binarysal"));
                 d.Envia("quit");
                 using var otra = new Dispositivo(d.Home);
@@ -48,16 +53,21 @@ namespace bAccessPhone.Tests
             pantalla = d.Envia("scan ENTRADA001");
             Assert.Contains("imgResultado: repetido.png", pantalla);
             Assert.Contains("sound ERR1", pantalla);
+            d.Envia("away");
+            Assert.Contains("imgResultado: valido.png", d.Envia("scan ENTRADA003"));
 
             d.Envia("tap btnTeclado");
             d.Envia("type IDCodigoEntry ENTRADA002");
             Assert.Contains("imgResultado: valido.png", d.Envia("tap btnValidar"));
 
-            File.WriteAllText(Path.Combine(d.Descargas, "L5.BIN"), "N;5;1;0;0;Robadas;Entrada robada\nROBADA01\nROBADA02\n");
+            // a code twice in a list is kept once, and the codes after it are still imported
+            File.WriteAllText(Path.Combine(d.Descargas, "L5.BIN"), "N;5;1;0;0;Robadas;Entrada robada\nROBADA01\nROBADA01\nROBADA02\n");
+            File.WriteAllText(Path.Combine(d.Descargas, "L7.BIN"), "B;7;1;10;0;Prensa;Prensa\nPRENSA01\nPRENSA01\nPRENSA02\n");
             d.Envia("menu Datos");
-            Assert.Contains("Numero de ficheros encontrados: 1", d.Envia("tap btnImportarListas"));
+            Assert.Contains("Numero de ficheros encontrados: 2", d.Envia("tap btnImportarListas"));
             Assert.False(File.Exists(Path.Combine(d.Descargas, "L5.BIN")));
             Assert.Contains("lbTitListasNegras: Listas negras: 1  Total códigos: 2", d.Envia("menu Datos"));
+            Assert.Contains("lbTitListasBlancas: Listas blancas: 1  Total códigos: 2", d.Pantalla);
             d.Envia("menu Inicio");
             pantalla = d.Envia("scan ROBADA02");
             Assert.Contains("imgResultado: NoValido.png", pantalla);

@@ -41,6 +41,37 @@ namespace bAccessPhone.Tests
         }
 
         [Fact]
+        public void Programming_ShowsTheFranjaInForceZonelessTypesAndWholePages()
+        {
+            // franjas not in time order, a type with no zone, and eight types: one page of eight
+            JObject datos = Dispositivo.DatosEjemplo;
+            datos["Franjas"] = JArray.Parse("[{idFranja: 2, codigoFranja: 2, hora: '2026-01-01T00:01:00'}, {idFranja: 1, codigoFranja: 1, hora: '2026-01-01T00:00:00'}]");
+            ((JArray)datos["ZonasTipoDocumento"]).Add(JObject.Parse("{idTipoDocumento: 20, idZona: 0}"));
+            for (int idTipoDocumento = 12; idTipoDocumento < 17; idTipoDocumento++)
+                ((JArray)datos["TiposDocumentoJornada"]).Add(new JObject((JObject)datos["TiposDocumentoJornada"][1]) { ["idTipoDocumento"] = idTipoDocumento });
+            Servidor servidor = Dispositivo.ServidorEjemplo(datos);
+            try
+            {
+                using var d = Configurado(servidor);
+                d.Espera("lbJornada: Concierto de verano [Franja 00:01]");
+                string programacion = d.Envia("menu Programación");
+                Assert.Contains("row listaProductos: LST Invitación - Sin determinar", programacion);
+                Assert.Contains("lbMas: 1/1", programacion);
+            }
+            finally { servidor.Detiene(); }
+
+            // before every franja, the earliest is shown
+            datos["Franjas"] = JArray.Parse("[{idFranja: 1, codigoFranja: 1, hora: '2026-01-01T23:59:00'}, {idFranja: 2, codigoFranja: 2, hora: '2026-01-01T23:58:00'}]");
+            servidor = Dispositivo.ServidorEjemplo(datos);
+            try
+            {
+                using var d = Configurado(servidor);
+                d.Espera("lbJornada: Concierto de verano [Franja 23:58]");
+            }
+            finally { servidor.Detiene(); }
+        }
+
+        [Fact]
         public void AccessTakenWhileServerIsDown_IsSentOnceItIsUp()
         {
             Servidor servidor = Dispositivo.ServidorEjemplo();
