@@ -45,7 +45,7 @@ namespace bAccessPhone.Tests
         {
             // franjas not in time order, a type with no zone, and eight types: one page of eight
             JObject datos = Dispositivo.DatosEjemplo;
-            datos["Franjas"] = JArray.Parse("[{idFranja: 2, codigoFranja: 2, hora: '2026-01-01T00:01:00'}, {idFranja: 1, codigoFranja: 1, hora: '2026-01-01T00:00:00'}]");
+            datos["Franjas"] = JArray.Parse("[{idFranja: 1, codigoFranja: 1, hora: '2026-01-01T00:01:00'}, {idFranja: 2, codigoFranja: 2, hora: '2026-01-01T00:00:00'}]");
             ((JArray)datos["ZonasTipoDocumento"]).Add(JObject.Parse("{idTipoDocumento: 20, idZona: 0}"));
             for (int idTipoDocumento = 12; idTipoDocumento < 17; idTipoDocumento++)
                 ((JArray)datos["TiposDocumentoJornada"]).Add(new JObject((JObject)datos["TiposDocumentoJornada"][1]) { ["idTipoDocumento"] = idTipoDocumento });
