@@ -63,7 +63,7 @@ namespace bAccessPhone.BaseDatos
                 {
                     oFranja = App.connection.Table<CFranjas>().OrderBy(c => c.hora).Last();
                     // If no slot matched, the current time is earlier than every slot, so the
-                    // first row is returned. This comparison only checks the hour.
+                    // earliest slot is returned. This comparison only checks the hour.
                     if(DateTime.Now.Hour < oFranja.hora.Hour)
                     {
                         return App.connection.Table<CFranjas>().OrderBy(c => c.hora).First();
