@@ -196,14 +196,12 @@ namespace bAccessPhone
 
         public void MuestraConsultaAccesos(string stCodigo, string stRespuesta)
         {
-            HomePage Page = new HomePage();
-            // The call is forwarded only when the detail page is exactly HomePage; otherwise it is
+            // The call is forwarded only when the detail page is HomePage; otherwise it is
             // dropped.
-            if (((MasterDetailPage)Xamarin.Forms.Application.Current.MainPage).Detail is NavigationPage MPage1)
+            if (((MasterDetailPage)Xamarin.Forms.Application.Current.MainPage).Detail is NavigationPage NavPage)
             {
-                if (MPage1.CurrentPage.GetType() == Page.GetType())
+                if (NavPage.CurrentPage is HomePage Page)
                 {
-                    Page = (HomePage)MPage1.CurrentPage;                    
                     Page.MuestraMensaje(stCodigo + "\n" + stRespuesta);
                 }
             }
@@ -211,12 +209,10 @@ namespace bAccessPhone
 
         public void ActualizaMensajeBackgroud(string stMensaje)
         {
-            HomePage Page = new HomePage();
-            if (((MasterDetailPage)Xamarin.Forms.Application.Current.MainPage).Detail is NavigationPage MPage1)
+            if (((MasterDetailPage)Xamarin.Forms.Application.Current.MainPage).Detail is NavigationPage NavPage)
             {
-                if (MPage1.CurrentPage.GetType() == Page.GetType())
+                if (NavPage.CurrentPage is HomePage Page)
                 {
-                    Page = (HomePage)MPage1.CurrentPage;
                     Page.ActualizaMensajeBackground(true, stMensaje);
                 }
             }
@@ -230,12 +226,10 @@ namespace bAccessPhone
         {
             get
             {
-                HomePage Page = new HomePage();
-                if (((MasterDetailPage)Xamarin.Forms.Application.Current.MainPage).Detail is NavigationPage MPage1)
+                if (((MasterDetailPage)Xamarin.Forms.Application.Current.MainPage).Detail is NavigationPage NavPage)
                 {
-                    if (MPage1.CurrentPage.GetType() == Page.GetType())
+                    if (NavPage.CurrentPage is HomePage Page)
                     {
-                        Page = (HomePage)MPage1.CurrentPage;
                         Page.MensajeSalir();
                         return false;
                     }
@@ -259,12 +253,10 @@ namespace bAccessPhone
             int iBatt = DependencyService.Get<IBattery>().RemainingChargePercent;
             oConfiguracion.iBatt = iBatt;
 
-            HomePage Page = new HomePage();
-            if (((MasterDetailPage)Xamarin.Forms.Application.Current.MainPage).Detail is NavigationPage MPage1)
+            if (((MasterDetailPage)Xamarin.Forms.Application.Current.MainPage).Detail is NavigationPage NavPage)
             {
-                if (MPage1.CurrentPage.GetType() == Page.GetType())
+                if (NavPage.CurrentPage is HomePage Page)
                 {
-                    Page = (HomePage)MPage1.CurrentPage;
                     
                     Page.ActualizaInfoBateria();
                 }
@@ -275,12 +267,10 @@ namespace bAccessPhone
 
         public void ActualizaMensajeBackground(bool bVisible, string mensaje)
         {
-            HomePage Page = new HomePage();
-            if (((MasterDetailPage)Xamarin.Forms.Application.Current.MainPage).Detail is NavigationPage MPage1)
+            if (((MasterDetailPage)Xamarin.Forms.Application.Current.MainPage).Detail is NavigationPage NavPage)
             {
-                if (MPage1.CurrentPage.GetType() == Page.GetType())
+                if (NavPage.CurrentPage is HomePage Page)
                 {
-                    Page = (HomePage)MPage1.CurrentPage;
                     Page.ActualizaMensajeBackground(bVisible, mensaje);
                 }
             }
@@ -290,8 +280,7 @@ namespace bAccessPhone
         {
             try
             {
-                MainPage Page = new MainPage();
-                Page = (MainPage)(Xamarin.Forms.Application.Current.MainPage as MasterDetailPage);
+                MainPage Page = (MainPage)Xamarin.Forms.Application.Current.MainPage;
                 Page.DownloadFile(urlFile);
             }
             catch(Exception x)
@@ -347,12 +336,10 @@ namespace bAccessPhone
         {
             // A null result is ignored.
             if ( oNegAcceso != null) { 
-                HomePage Page = new HomePage();
-                if (((MasterDetailPage)Xamarin.Forms.Application.Current.MainPage).Detail is NavigationPage MPage1)
+                if (((MasterDetailPage)Xamarin.Forms.Application.Current.MainPage).Detail is NavigationPage NavPage)
                 {
-                    if (MPage1.CurrentPage.GetType() == Page.GetType())
+                    if (NavPage.CurrentPage is HomePage Page)
                     {
-                        Page = (HomePage)MPage1.CurrentPage;
                         Page.MuestraInfoValidacion(oNegAcceso);
                     }
                 }
@@ -380,12 +367,10 @@ namespace bAccessPhone
                 // previous total in place.
                 lngDatosOffLine = iTotalIncidenciasSinEnviar + iTotalAccesosSinEnviar + iTotalSinEnviar;
 
-                HomePage Page = new HomePage();
-                if (((MasterDetailPage)Xamarin.Forms.Application.Current.MainPage).Detail is NavigationPage MPage1)
+                if (((MasterDetailPage)Xamarin.Forms.Application.Current.MainPage).Detail is NavigationPage NavPage)
                 {
-                    if (MPage1.CurrentPage.GetType() == Page.GetType())
+                    if (NavPage.CurrentPage is HomePage Page)
                     {
-                        Page = (HomePage)MPage1.CurrentPage;
                         Page.ActualizaConexion(bConexServer, lngDatosOffLine);
                     }
                 }
@@ -401,12 +386,10 @@ namespace bAccessPhone
         /// </summary>
         public void ProcesaConsultaCodigo(string stCodigo)
         {
-            ConsultaPage Page = new ConsultaPage();
-            if (((MasterDetailPage)Xamarin.Forms.Application.Current.MainPage).Detail is NavigationPage MPage1)
+            if (((MasterDetailPage)Xamarin.Forms.Application.Current.MainPage).Detail is NavigationPage NavPage)
             {
-                if (MPage1.CurrentPage.GetType() == Page.GetType())
+                if (NavPage.CurrentPage is ConsultaPage Page)
                 {
-                    Page = (ConsultaPage)MPage1.CurrentPage;
                     Page.ProcesarConsultaCodigo(stCodigo);
                 }
             }
@@ -414,12 +397,10 @@ namespace bAccessPhone
 
         public void ProcesaConsultaRUT(string stCodigo)
         {
-            ConsultaPage Page = new ConsultaPage();
-            if (((MasterDetailPage)Xamarin.Forms.Application.Current.MainPage).Detail is NavigationPage MPage1)
+            if (((MasterDetailPage)Xamarin.Forms.Application.Current.MainPage).Detail is NavigationPage NavPage)
             {
-                if (MPage1.CurrentPage.GetType() == Page.GetType())
+                if (NavPage.CurrentPage is ConsultaPage Page)
                 {
-                    Page = (ConsultaPage)MPage1.CurrentPage;
                     Page.ProcesarConsultaRUT(stCodigo);
                 }
             }
@@ -457,12 +438,10 @@ namespace bAccessPhone
 
         public void ProcesaCodigoEscaneado(string stCodigo)
         {
-            HomePage Page = new HomePage();
-            if (((MasterDetailPage)Xamarin.Forms.Application.Current.MainPage).Detail is NavigationPage MPage1)
+            if (((MasterDetailPage)Xamarin.Forms.Application.Current.MainPage).Detail is NavigationPage NavPage)
             {
-                if (MPage1.CurrentPage.GetType() == Page.GetType())
+                if (NavPage.CurrentPage is HomePage Page)
                 {
-                    Page = (HomePage)MPage1.CurrentPage;
                     Page.ProcesarCodigoEscaneado(stCodigo);
                 }
             }
@@ -470,16 +449,14 @@ namespace bAccessPhone
 
         public void ActualizaDatosLector()
         {
-            HomePage Page = new HomePage();
             // A type test is used instead of a cast, so this does nothing while MainPage is unset
             // or is not a MasterDetailPage.
             if (Xamarin.Forms.Application.Current.MainPage is MasterDetailPage MCPage)
             {
-                if (MCPage.Detail is NavigationPage MPage1)
+                if (MCPage.Detail is NavigationPage NavPage)
                 {
-                    if (MPage1.CurrentPage.GetType() == Page.GetType())
+                    if (NavPage.CurrentPage is HomePage Page)
                     {
-                        Page = (HomePage)MPage1.CurrentPage;
                         Page.ActualizaDatosLector();
                     }
                 }

@@ -107,11 +107,10 @@ namespace bAccessPhone.Formularios
                 // After importing, the Detail is replaced with a new HomePage so screens are
                 // rebuilt from the new lists. This only happens when Detail is a NavigationPage.
                 App.oServer.ImportarFicherosLista(arrFiles);                
-                var HomePage = new HomePage();
                 MasterDetailPage pagina = (Application.Current.MainPage as MasterDetailPage);
                 if (pagina.Detail is NavigationPage)
                 {
-                    pagina.Detail = new NavigationPage((Page)Activator.CreateInstance(typeof(HomePage)));
+                    pagina.Detail = new NavigationPage(new HomePage());
                 }
             }
         }
@@ -304,18 +303,18 @@ namespace bAccessPhone.Formularios
 
                     }
 
-                    using (DACNombreListaBlanca DBNLN = new DACNombreListaBlanca())
+                    using (DACNombreListaBlanca DBNLB = new DACNombreListaBlanca())
                     {
-                        DBNLN.DeleteNombreListaBlanca(id);
+                        DBNLB.DeleteNombreListaBlanca(id);
                     }
                 }
                 indiceLB = 0;
                 App.lsIdListaLB.Clear();
-                using (DACNombreListaBlanca DBNLN = new DACNombreListaBlanca())
+                using (DACNombreListaBlanca DBNLB = new DACNombreListaBlanca())
                 {
-                    numTotalLB = DBNLN.GetCountNombreListaBlanca(App.oConfiguracion.objXMLConfig.idJornada);
-                    numTotalCodigosLB = DBNLN.GetSumTotalNombreListaBlanca(App.oConfiguracion.objXMLConfig.idJornada);
-                    listasBlancas.ItemsSource = DBNLN.GetNombreListaBlanca(indiceLB);
+                    numTotalLB = DBNLB.GetCountNombreListaBlanca(App.oConfiguracion.objXMLConfig.idJornada);
+                    numTotalCodigosLB = DBNLB.GetSumTotalNombreListaBlanca(App.oConfiguracion.objXMLConfig.idJornada);
+                    listasBlancas.ItemsSource = DBNLB.GetNombreListaBlanca(indiceLB);
                     indiceLB++;
                 }
                 VisualizarControlesLB(indiceLB, numTotalLB);                
@@ -359,11 +358,10 @@ namespace bAccessPhone.Formularios
         //Volver hacia atrás lanzando la homePage y limpiando la actual
         protected override bool OnBackButtonPressed()
         {
-            var HomePage = new HomePage();
             MasterDetailPage pagina = (Application.Current.MainPage as MasterDetailPage);
             if (pagina.Detail is NavigationPage)
             {
-                pagina.Detail = new NavigationPage((Page)Activator.CreateInstance(typeof(HomePage)));
+                pagina.Detail = new NavigationPage(new HomePage());
             }
 
             // Returning true consumes the hardware back press, so the default back navigation does

@@ -91,19 +91,19 @@ namespace bAccessPhone.Formularios
                     // slots; each in-memory list is cleared only after its own table is deleted.
                     _Product.DeleteTipoDocumentoJornada();
                 }
-                using (DACZonasTipoDocumento _Product = new DACZonasTipoDocumento())
+                using (DACZonasTipoDocumento _DACZonasTipoDocumento = new DACZonasTipoDocumento())
                 {
-                    _Product.DeleteZonaTipoDocumento();
+                    _DACZonasTipoDocumento.DeleteZonaTipoDocumento();
                 }
-                using (DACZonas _Product = new DACZonas())
+                using (DACZonas _DACZonas = new DACZonas())
                 {
-                    _Product.DeleteZona();
+                    _DACZonas.DeleteZona();
                 }
                 App.oConfiguracion.lsZonasPermitidas.Clear();
 
-                using (DACFranjas _Product = new DACFranjas())
+                using (DACFranjas _DACFranjas = new DACFranjas())
                 {
-                    _Product.DeleteFranjas();
+                    _DACFranjas.DeleteFranjas();
                 }
                 App.oConfiguracion.lsFranjas.Clear();
                 lbTitSinZonas.Text = "No existen zonas permitidas para este lector";
@@ -121,13 +121,12 @@ namespace bAccessPhone.Formularios
 
         protected override bool OnBackButtonPressed()
         {
-            new HomePage();
             MasterDetailPage fPadre = (Application.Current.MainPage as MasterDetailPage);
             if (fPadre.Detail is NavigationPage)
             {
                 // Swapping Detail to a new HomePage and returning true keeps the back button from
                 // leaving the app.
-                fPadre.Detail = new NavigationPage((Page)System.Activator.CreateInstance(typeof(HomePage)));
+                fPadre.Detail = new NavigationPage(new HomePage());
             }
             return true;
         }

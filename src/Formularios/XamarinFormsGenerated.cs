@@ -63,10 +63,7 @@ namespace bAccessPhone.Formularios {
 		}
 		public void SelecionaPrincipal()
 		{
-			var page = new HomePage ();
-			// A fresh HomePage is built through Activator from the type of an instance made just
-			// before, so the home page is constructed twice.
-			Detail = new NavigationPage ((Page)Activator.CreateInstance(page.GetType()));
+			Detail = new NavigationPage (new HomePage ());
 			// Clearing the selection lets the same menu entry fire ItemSelected again the next
 			// time it is tapped.
 			masterPage.mListView.SelectedItem = null;
