@@ -429,7 +429,7 @@ namespace bAccessPhone.Negocio
             CTipoDocumentoJornada3 oTipoDocumentoJornada;
             System.Collections.Generic.IEnumerable<CTipoDocumentoJornada3> oLsTipoDocumentoJornada;
             long idLista = 0;
-            string Etiqueta2 = string.Empty;
+            string EtiquetaLista = string.Empty;
             try
             {
                 iRet = 0;
@@ -468,16 +468,16 @@ namespace bAccessPhone.Negocio
                             oAcceso.idZona = pslZonasTipoDocumento[0].idZona;
                         }
 
-                        Etiqueta2 = ObtenerEtiqueta(idLista, false);
-                        if (Etiqueta2.Length > 0)
+                        EtiquetaLista = ObtenerEtiqueta(idLista, false);
+                        if (EtiquetaLista.Length > 0)
                         {
                             if (Etiqueta.Length > 0)
                             {
-                                Etiqueta = Etiqueta + " - " + Etiqueta2;
+                                Etiqueta = Etiqueta + " - " + EtiquetaLista;
                             }
                             else
                             {
-                                Etiqueta = Etiqueta2;
+                                Etiqueta = EtiquetaLista;
                             }
                         }
                     }
@@ -505,7 +505,7 @@ namespace bAccessPhone.Negocio
             int iRet = 0;
 
             CTipoDocumentoJornada oTipoDocumentoJornada;
-            string Etiqueta2 = string.Empty;
+            string EtiquetaLista = string.Empty;
 
             try
             {
@@ -559,16 +559,16 @@ namespace bAccessPhone.Negocio
                             {
                                 Etiqueta = oTipoDocumentoJornada.Etiqueta;
 
-                                Etiqueta2 = ObtenerEtiqueta(oListaBlanca.idLista, false);
-                                if (Etiqueta2.Length > 0)
+                                EtiquetaLista = ObtenerEtiqueta(oListaBlanca.idLista, false);
+                                if (EtiquetaLista.Length > 0)
                                 {
                                     if (Etiqueta.Length > 0)
                                     {
-                                        Etiqueta = Etiqueta + " - " + Etiqueta2;
+                                        Etiqueta = Etiqueta + " - " + EtiquetaLista;
                                     }
                                     else
                                     {
-                                        Etiqueta = Etiqueta2;
+                                        Etiqueta = EtiquetaLista;
                                     }
                                 }
                             }
@@ -747,11 +747,11 @@ namespace bAccessPhone.Negocio
             }
         }
 
-        public List<CCodigoSoloLN> ObtenerCodigosSoloLN_SinEnviar(long pidDinstalacion)
+        public List<CCodigoSoloLN> ObtenerCodigosSoloLN_SinEnviar(long pIdInstalacion)
         {
             using (DACCodigoSoloLN _DACCodigoSoloLN = new DACCodigoSoloLN())
             {
-                return _DACCodigoSoloLN.GetCodigosSoloLN(pidDinstalacion);
+                return _DACCodigoSoloLN.GetCodigosSoloLN(pIdInstalacion);
             }
         }
 
@@ -792,14 +792,14 @@ namespace bAccessPhone.Negocio
         /// </summary>
         public void AgregaAccesoSalida()
         {
-            string SQisWhat = null;
+            string lSql = null;
             try
             {
-                SQisWhat = "delete from CAccesosJornada where ";
-                SQisWhat = SQisWhat + " trim(codigo)='" + oAcceso.Codigo.Replace("'", "''") + "'";
+                lSql = "delete from CAccesosJornada where ";
+                lSql = lSql + " trim(codigo)='" + oAcceso.Codigo.Replace("'", "''") + "'";
                 using (DACComun _DACComunL = new DACComun())
                 {
-                    _DACComunL.ExecuteSQL(SQisWhat);
+                    _DACComunL.ExecuteSQL(lSql);
                 }
                 oAcceso.idTipoAcceso = 2;
                 AgregaAcceso();
@@ -1326,14 +1326,10 @@ namespace bAccessPhone.Negocio
         {
             bool bRet = false;
 
-            bRet = false;
             foreach (CZonas moZona in lsZonasPermitidas)
             {
-                CZonas olZona = null;
-                olZona = moZona;
-
                 var oLZonasTD = from oZonaTipoDoc in plsZonasTipoDocumento
-                                where oZonaTipoDoc.idZona == olZona.idZona
+                                where oZonaTipoDoc.idZona == moZona.idZona
                                 select oZonaTipoDoc;
 
                 if (oLZonasTD != null && oLZonasTD.Count() > 0)
@@ -1357,7 +1353,7 @@ namespace bAccessPhone.Negocio
 
         private int DecodificaCodigo(ref List<CZonasTipoDocumento> lslZonasTipoDocumento, List<CTipoDocumentoJornada> lsTipoDocumentoJornada)
         {
-            CEntrada oCZonasTipoDocumento = new CEntrada();
+            CEntrada oEntrada = new CEntrada();
             int iRet = 0;
             try
             {
@@ -1369,8 +1365,8 @@ namespace bAccessPhone.Negocio
                 {
                     if (VerificacionCRC_bTicket(oAcceso.Codigo))
                     {
-                        oCZonasTipoDocumento = ObtenerEntradabTicket();
-                        iRet = ObtenerTipoDocumentoLeido(oCZonasTipoDocumento, ref lslZonasTipoDocumento, lsTipoDocumentoJornada);
+                        oEntrada = ObtenerEntradabTicket();
+                        iRet = ObtenerTipoDocumentoLeido(oEntrada, ref lslZonasTipoDocumento, lsTipoDocumentoJornada);
                     }
                     else
                     {
@@ -1385,11 +1381,11 @@ namespace bAccessPhone.Negocio
                     // not on the whole code.
                     if (oAcceso.Codigo.Length == 28 && (oAcceso.Codigo.Substring(0, 3)) == "BTK")
                     {
-                        string oEntrada = oAcceso.Codigo.Substring(3);
-                        if (VerificacionCRC_bTicket(oEntrada))
+                        string stCodigo = oAcceso.Codigo.Substring(3);
+                        if (VerificacionCRC_bTicket(stCodigo))
                         {
-                            oCZonasTipoDocumento = ObtenerEntradabTicket(oEntrada);
-                            iRet = ObtenerTipoDocumentoLeido(oCZonasTipoDocumento, ref lslZonasTipoDocumento, lsTipoDocumentoJornada);
+                            oEntrada = ObtenerEntradabTicket(stCodigo);
+                            iRet = ObtenerTipoDocumentoLeido(oEntrada, ref lslZonasTipoDocumento, lsTipoDocumentoJornada);
                         }
                         else
                         {
@@ -1414,125 +1410,125 @@ namespace bAccessPhone.Negocio
 
         private CEntrada ObtenerEntradaNavision22(string codigo)
         {
-            CEntrada oCZonasTipoDocumento = new CEntrada();
-            oCZonasTipoDocumento.Codigo = oAcceso.Codigo;
-            oCZonasTipoDocumento.Codigo_claro = oCZonasTipoDocumento.Codigo;
-            oCZonasTipoDocumento.Operador = "NAV";
+            CEntrada oEntrada = new CEntrada();
+            oEntrada.Codigo = oAcceso.Codigo;
+            oEntrada.Codigo_claro = oEntrada.Codigo;
+            oEntrada.Operador = "NAV";
             // The fixed offsets require at least 15 characters. The date is read as yyyy at 7, MM
             // at 11 and dd at 13, and an invalid date throws to the caller.
-            oCZonasTipoDocumento.Zona = oCZonasTipoDocumento.Codigo_claro.Substring(0, 3);
-            oCZonasTipoDocumento.Sesion = oCZonasTipoDocumento.Codigo_claro.Substring(3, 3);
-            oCZonasTipoDocumento.Fecha = new DateTime(int.Parse(oCZonasTipoDocumento.Codigo_claro.Substring(7, 4)), int.Parse(oCZonasTipoDocumento.Codigo_claro.Substring(11, 2)), int.Parse(oCZonasTipoDocumento.Codigo_claro.Substring(13, 2)));
-            return oCZonasTipoDocumento;
+            oEntrada.Zona = oEntrada.Codigo_claro.Substring(0, 3);
+            oEntrada.Sesion = oEntrada.Codigo_claro.Substring(3, 3);
+            oEntrada.Fecha = new DateTime(int.Parse(oEntrada.Codigo_claro.Substring(7, 4)), int.Parse(oEntrada.Codigo_claro.Substring(11, 2)), int.Parse(oEntrada.Codigo_claro.Substring(13, 2)));
+            return oEntrada;
         }
 
         private CEntrada ObtenerEntradaCCALGIR24(string codigo)
         {
-            CEntrada oCZonasTipoDocumento = new CEntrada();
-            oCZonasTipoDocumento.Codigo = codigo;
-            oCZonasTipoDocumento.Codigo_claro = OrdenarCodigoBarrasCCALGIR24(codigo);
-            oCZonasTipoDocumento.Operador = "CCG";
-            oCZonasTipoDocumento.Dia = oCZonasTipoDocumento.Codigo_claro.Substring(10, 10);
-            oCZonasTipoDocumento.Pase = oCZonasTipoDocumento.Codigo_claro.Substring(20, 1);
-            oCZonasTipoDocumento.Evento = oCZonasTipoDocumento.Codigo_claro.Substring(21, 2);
-            oCZonasTipoDocumento.Zona = oCZonasTipoDocumento.Codigo_claro.Substring(23, 1);
-            oCZonasTipoDocumento.Sesion = oCZonasTipoDocumento.Codigo_claro.Substring(0, 2);
+            CEntrada oEntrada = new CEntrada();
+            oEntrada.Codigo = codigo;
+            oEntrada.Codigo_claro = OrdenarCodigoBarrasCCALGIR24(codigo);
+            oEntrada.Operador = "CCG";
+            oEntrada.Dia = oEntrada.Codigo_claro.Substring(10, 10);
+            oEntrada.Pase = oEntrada.Codigo_claro.Substring(20, 1);
+            oEntrada.Evento = oEntrada.Codigo_claro.Substring(21, 2);
+            oEntrada.Zona = oEntrada.Codigo_claro.Substring(23, 1);
+            oEntrada.Sesion = oEntrada.Codigo_claro.Substring(0, 2);
             try
             {
                 // The label slices assume Dia holds at least ten digits. A shorter value throws,
                 // the catch keeps the previous label, and numAccesos is left unchanged.
                 Etiqueta = "Ticket para: "
-                    + oCZonasTipoDocumento.Dia.Substring(0, 2) + "/"
-                    + oCZonasTipoDocumento.Dia.Substring(2, 2) + "/"
-                    + oCZonasTipoDocumento.Dia.Substring(4, 2) + "  "
-                    + oCZonasTipoDocumento.Dia.Substring(6, 2) + ":"
-                    + oCZonasTipoDocumento.Dia.Substring(8, 2);
+                    + oEntrada.Dia.Substring(0, 2) + "/"
+                    + oEntrada.Dia.Substring(2, 2) + "/"
+                    + oEntrada.Dia.Substring(4, 2) + "  "
+                    + oEntrada.Dia.Substring(6, 2) + ":"
+                    + oEntrada.Dia.Substring(8, 2);
                 // Pase "1" is a single entry. Other passes take the access count from the Evento
                 // digits, and non-numeric digits throw and leave the count unchanged.
-                if (oCZonasTipoDocumento.Pase == "1")
+                if (oEntrada.Pase == "1")
                 {
                     oAcceso.numAccesos = 1;
                 }
                 else
                 {
-                    oAcceso.numAccesos = int.Parse(oCZonasTipoDocumento.Evento);
+                    oAcceso.numAccesos = int.Parse(oEntrada.Evento);
                 }
             }
             catch
             {
             }
-            return oCZonasTipoDocumento;
+            return oEntrada;
         }
 
         private CEntrada ObtenerEntradaCCALGIR16(string codigo)
         {
             int dif = 0;
             string sFecha = string.Empty;
-            CEntrada oCZonasTipoDocumento = new CEntrada();
-            oCZonasTipoDocumento.Codigo = codigo;
-            oCZonasTipoDocumento.Codigo_claro = codigo;
-            oCZonasTipoDocumento.Operador = "CCG";
-            oCZonasTipoDocumento.Dia = oCZonasTipoDocumento.Codigo_claro.Substring(7, 5);
-            oCZonasTipoDocumento.Pase = oCZonasTipoDocumento.Codigo_claro.Substring(12, 1);
-            oCZonasTipoDocumento.Evento = oCZonasTipoDocumento.Codigo_claro.Substring(13, 2);
-            oCZonasTipoDocumento.Zona = oCZonasTipoDocumento.Codigo_claro.Substring(15, 1);
-            oCZonasTipoDocumento.Sesion = oCZonasTipoDocumento.Codigo_claro.Substring(0, 2);
+            CEntrada oEntrada = new CEntrada();
+            oEntrada.Codigo = codigo;
+            oEntrada.Codigo_claro = codigo;
+            oEntrada.Operador = "CCG";
+            oEntrada.Dia = oEntrada.Codigo_claro.Substring(7, 5);
+            oEntrada.Pase = oEntrada.Codigo_claro.Substring(12, 1);
+            oEntrada.Evento = oEntrada.Codigo_claro.Substring(13, 2);
+            oEntrada.Zona = oEntrada.Codigo_claro.Substring(15, 1);
+            oEntrada.Sesion = oEntrada.Codigo_claro.Substring(0, 2);
             // The first Dia character is a weekday number compared against today's DayOfWeek, with
             // Sunday as 0. Example: 3 read on a Monday (1) gives dif 2, two days ahead. A
             // difference of 7 maps to today, and a negative difference points to an earlier day
             // this week.
-            dif = (int.Parse(oCZonasTipoDocumento.Dia.Substring(0, 1))) - Convert.ToInt32(DateTime.Now.DayOfWeek);
+            dif = (int.Parse(oEntrada.Dia.Substring(0, 1))) - Convert.ToInt32(DateTime.Now.DayOfWeek);
             if (dif == 7) { dif = 0; }
             // The date is rebuilt as ddMMyy and prefixed to the rest of Dia, so the label slices
             // below read day, month, year, hour and minute.
             sFecha = DateTime.Now.AddDays(dif).Day.ToString("00") + DateTime.Now.AddDays(dif).Month.ToString("00") + DateTime.Now.AddDays(dif).Year.ToString("0000").Substring(2, 2);
-            oCZonasTipoDocumento.Dia = sFecha + oCZonasTipoDocumento.Dia.Substring(1);
+            oEntrada.Dia = sFecha + oEntrada.Dia.Substring(1);
             try
             {
                 Etiqueta = "Ticket para: "
-                    + oCZonasTipoDocumento.Dia.Substring(0, 2) + "/"
-                    + oCZonasTipoDocumento.Dia.Substring(2, 2) + "/"
-                    + oCZonasTipoDocumento.Dia.Substring(4, 2) + "  "
-                    + oCZonasTipoDocumento.Dia.Substring(6, 2) + ":"
-                    + oCZonasTipoDocumento.Dia.Substring(8, 2);
+                    + oEntrada.Dia.Substring(0, 2) + "/"
+                    + oEntrada.Dia.Substring(2, 2) + "/"
+                    + oEntrada.Dia.Substring(4, 2) + "  "
+                    + oEntrada.Dia.Substring(6, 2) + ":"
+                    + oEntrada.Dia.Substring(8, 2);
 
                 oAcceso.numAccesos = 1;
-                if (oCZonasTipoDocumento.Pase != "1")
+                if (oEntrada.Pase != "1")
                 {
-                    oAcceso.numAccesos = int.Parse(oCZonasTipoDocumento.Evento);
+                    oAcceso.numAccesos = int.Parse(oEntrada.Evento);
                 }
             }
             catch
             {
             }
-            return oCZonasTipoDocumento;
+            return oEntrada;
         }
 
         private CEntrada ObtenerEntradaCCALGIR12(string codigo)
         {
-            CEntrada oCZonasTipoDocumento = new CEntrada();
-            oCZonasTipoDocumento.Codigo = codigo;
-            oCZonasTipoDocumento.Codigo_claro = codigo;
-            oCZonasTipoDocumento.Operador = "CCG";
-            return oCZonasTipoDocumento;
+            CEntrada oEntrada = new CEntrada();
+            oEntrada.Codigo = codigo;
+            oEntrada.Codigo_claro = codigo;
+            oEntrada.Operador = "CCG";
+            return oEntrada;
         }
 
         private CEntrada ObtenerEntradabTicket21(string Codigo)
         {
-            CEntrada oCZonasTipoDocumento = new CEntrada();
-            oCZonasTipoDocumento.Codigo = oAcceso.Codigo;
-            oCZonasTipoDocumento.Codigo_claro = OrdenarCodigoBarrasbTicket21(oAcceso.Codigo);
-            oCZonasTipoDocumento.Operador = "BTK";
-            oCZonasTipoDocumento.Pase = oCZonasTipoDocumento.Codigo_claro.Substring(0, 2);
+            CEntrada oEntrada = new CEntrada();
+            oEntrada.Codigo = oAcceso.Codigo;
+            oEntrada.Codigo_claro = OrdenarCodigoBarrasbTicket21(oAcceso.Codigo);
+            oEntrada.Operador = "BTK";
+            oEntrada.Pase = oEntrada.Codigo_claro.Substring(0, 2);
             // Evento and Zona are left-padded with one zero, to 5 and 3 characters.
-            oCZonasTipoDocumento.Evento = "0" + oCZonasTipoDocumento.Codigo_claro.Substring(2, 4);
-            oCZonasTipoDocumento.Zona = "0" + oCZonasTipoDocumento.Codigo_claro.Substring(6, 2);
-            return oCZonasTipoDocumento;
+            oEntrada.Evento = "0" + oEntrada.Codigo_claro.Substring(2, 4);
+            oEntrada.Zona = "0" + oEntrada.Codigo_claro.Substring(6, 2);
+            return oEntrada;
         }
 
         private CEntrada ObtenerEntradabTicket()
         {
-            CEntrada oCZonasTipoDocumento = new CEntrada()
+            CEntrada oEntrada = new CEntrada()
             {
                 Codigo = oAcceso.Codigo,
                 Codigo_claro = OrdenarCodigoBarrasbTicket25(oAcceso.Codigo),
@@ -1541,201 +1537,200 @@ namespace bAccessPhone.Negocio
             // The slices index into the reordered string: Evento is 0-1, Pase 2-5, Zona 6-8 and
             // Dia 9-11. Leading zeros are stripped so they compare with the programmed codes as
             // plain text. A field of all zeros becomes an empty string.
-            oCZonasTipoDocumento.Evento = oCZonasTipoDocumento.Codigo_claro.Substring(0, 2).TrimStart('0');
-            oCZonasTipoDocumento.Pase = oCZonasTipoDocumento.Codigo_claro.Substring(2, 4).TrimStart('0');
-            oCZonasTipoDocumento.Zona = oCZonasTipoDocumento.Codigo_claro.Substring(6, 3).TrimStart('0');
-            oCZonasTipoDocumento.Dia = oCZonasTipoDocumento.Codigo_claro.Substring(9, 3).TrimStart('0');
+            oEntrada.Evento = oEntrada.Codigo_claro.Substring(0, 2).TrimStart('0');
+            oEntrada.Pase = oEntrada.Codigo_claro.Substring(2, 4).TrimStart('0');
+            oEntrada.Zona = oEntrada.Codigo_claro.Substring(6, 3).TrimStart('0');
+            oEntrada.Dia = oEntrada.Codigo_claro.Substring(9, 3).TrimStart('0');
             // This overload always reports session "0". The prefixed overload below reads the
             // session from offsets 22-23.
-            oCZonasTipoDocumento.Sesion = "0";
-            return oCZonasTipoDocumento;
+            oEntrada.Sesion = "0";
+            return oEntrada;
         }
 
         private CEntrada ObtenerEntradabTicket(string stCodigo)
         {
-            CEntrada oCZonasTipoDocumento = new CEntrada() { Codigo = stCodigo, Codigo_claro = OrdenarCodigoBarrasbTicket25(stCodigo), Operador = "BTK" };
-            oCZonasTipoDocumento.Evento = oCZonasTipoDocumento.Codigo_claro.Substring(0, 2).TrimStart('0');
-            oCZonasTipoDocumento.Pase = oCZonasTipoDocumento.Codigo_claro.Substring(2, 4).TrimStart('0');
-            oCZonasTipoDocumento.Zona = oCZonasTipoDocumento.Codigo_claro.Substring(6, 3).TrimStart('0');
-            oCZonasTipoDocumento.Dia = oCZonasTipoDocumento.Codigo_claro.Substring(9, 3).TrimStart('0');
-            oCZonasTipoDocumento.Sesion = oCZonasTipoDocumento.Codigo_claro.Substring(22, 2).TrimStart('0');
+            CEntrada oEntrada = new CEntrada() { Codigo = stCodigo, Codigo_claro = OrdenarCodigoBarrasbTicket25(stCodigo), Operador = "BTK" };
+            oEntrada.Evento = oEntrada.Codigo_claro.Substring(0, 2).TrimStart('0');
+            oEntrada.Pase = oEntrada.Codigo_claro.Substring(2, 4).TrimStart('0');
+            oEntrada.Zona = oEntrada.Codigo_claro.Substring(6, 3).TrimStart('0');
+            oEntrada.Dia = oEntrada.Codigo_claro.Substring(9, 3).TrimStart('0');
+            oEntrada.Sesion = oEntrada.Codigo_claro.Substring(22, 2).TrimStart('0');
             // A session of "00" strips to empty, so it is reset to "0". Otherwise int.Parse on the
             // session in the franja check would throw.
-            if (oCZonasTipoDocumento.Sesion == string.Empty) { oCZonasTipoDocumento.Sesion = "0"; }
+            if (oEntrada.Sesion == string.Empty) { oEntrada.Sesion = "0"; }
 
-            return oCZonasTipoDocumento;
+            return oEntrada;
         }
 
         public static string OrdenarCodigoBarrasCCALGIR24(string pstrCodigoBarras)
         {
             int i = 0;
             string strRet = string.Empty;
-            string str = string.Empty;
-            string str2 = string.Empty;
-            string str3 = string.Empty;
-            string str4 = string.Empty;
-            string str5 = string.Empty;
-            string str6 = string.Empty;
-            string str7 = string.Empty;
-            string str8 = string.Empty;
-            string str9 = string.Empty;
-            string str10 = string.Empty;
-            string str11 = string.Empty;
-            string str12 = string.Empty;
-            string str13 = string.Empty;
-            string str14 = string.Empty;
-            string str15 = string.Empty;
-            string str16 = string.Empty;
-            string str17 = string.Empty;
-            string str18 = string.Empty;
-            string str19 = string.Empty;
-            string str20 = string.Empty;
-            string str21 = string.Empty;
-            string str22 = string.Empty;
-            string str23 = string.Empty;
-            string str24 = string.Empty;
+            string strPos0 = string.Empty;
+            string strPos1 = string.Empty;
+            string strPos2 = string.Empty;
+            string strPos3 = string.Empty;
+            string strPos4 = string.Empty;
+            string strPos5 = string.Empty;
+            string strPos6 = string.Empty;
+            string strPos7 = string.Empty;
+            string strPos8 = string.Empty;
+            string strPos9 = string.Empty;
+            string strPos10 = string.Empty;
+            string strPos11 = string.Empty;
+            string strPos12 = string.Empty;
+            string strPos13 = string.Empty;
+            string strPos14 = string.Empty;
+            string strPos15 = string.Empty;
+            string strPos16 = string.Empty;
+            string strPos17 = string.Empty;
+            string strPos18 = string.Empty;
+            string strPos19 = string.Empty;
+            string strPos20 = string.Empty;
+            string strPos21 = string.Empty;
+            string strPos22 = string.Empty;
+            string strPos23 = string.Empty;
             i = 0;
-            str = pstrCodigoBarras.Substring(i, 1);
+            strPos0 = pstrCodigoBarras.Substring(i, 1);
             i++;
-            str2 = pstrCodigoBarras.Substring(i, 1);
+            strPos1 = pstrCodigoBarras.Substring(i, 1);
             i++;
-            str3 = pstrCodigoBarras.Substring(i, 1);
+            strPos2 = pstrCodigoBarras.Substring(i, 1);
             i++;
-            str4 = pstrCodigoBarras.Substring(i, 1);
+            strPos3 = pstrCodigoBarras.Substring(i, 1);
             i++;
-            str5 = pstrCodigoBarras.Substring(i, 1);
+            strPos4 = pstrCodigoBarras.Substring(i, 1);
             i++;
-            str6 = pstrCodigoBarras.Substring(i, 1);
+            strPos5 = pstrCodigoBarras.Substring(i, 1);
             i++;
-            str7 = pstrCodigoBarras.Substring(i, 1);
+            strPos6 = pstrCodigoBarras.Substring(i, 1);
             i++;
-            str8 = pstrCodigoBarras.Substring(i, 1);
+            strPos7 = pstrCodigoBarras.Substring(i, 1);
             i++;
-            str9 = pstrCodigoBarras.Substring(i, 1);
+            strPos8 = pstrCodigoBarras.Substring(i, 1);
             i++;
-            str10 = pstrCodigoBarras.Substring(i, 1);
+            strPos9 = pstrCodigoBarras.Substring(i, 1);
             i++;
-            str11 = pstrCodigoBarras.Substring(i, 1);
+            strPos10 = pstrCodigoBarras.Substring(i, 1);
             i++;
-            str12 = pstrCodigoBarras.Substring(i, 1);
+            strPos11 = pstrCodigoBarras.Substring(i, 1);
             i++;
-            str13 = pstrCodigoBarras.Substring(i, 1);
+            strPos12 = pstrCodigoBarras.Substring(i, 1);
             i++;
-            str14 = pstrCodigoBarras.Substring(i, 1);
+            strPos13 = pstrCodigoBarras.Substring(i, 1);
             i++;
-            str15 = pstrCodigoBarras.Substring(i, 1);
+            strPos14 = pstrCodigoBarras.Substring(i, 1);
             i++;
-            str16 = pstrCodigoBarras.Substring(i, 1);
+            strPos15 = pstrCodigoBarras.Substring(i, 1);
             i++;
-            str17 = pstrCodigoBarras.Substring(i, 1);
+            strPos16 = pstrCodigoBarras.Substring(i, 1);
             i++;
-            str18 = pstrCodigoBarras.Substring(i, 1);
+            strPos17 = pstrCodigoBarras.Substring(i, 1);
             i++;
-            str19 = pstrCodigoBarras.Substring(i, 1);
+            strPos18 = pstrCodigoBarras.Substring(i, 1);
             i++;
-            str20 = pstrCodigoBarras.Substring(i, 1);
+            strPos19 = pstrCodigoBarras.Substring(i, 1);
             i++;
-            str21 = pstrCodigoBarras.Substring(i, 1);
+            strPos20 = pstrCodigoBarras.Substring(i, 1);
             i++;
-            str22 = pstrCodigoBarras.Substring(i, 1);
+            strPos21 = pstrCodigoBarras.Substring(i, 1);
             i++;
-            str23 = pstrCodigoBarras.Substring(i, 1);
+            strPos22 = pstrCodigoBarras.Substring(i, 1);
             i++;
-            str24 = pstrCodigoBarras.Substring(i, 1);
-            strRet = str + str2 + str3 + str4 + str7 +
-                     str8 + str11 + str12 + str15 + str16 +
-                     str5 + str6 + str9 + str10 + str13 +
-                     str14 + str17 + str20 + str18 + str21 +
-                     str23 + str19 + str22 + str24;
+            strPos23 = pstrCodigoBarras.Substring(i, 1);
+            strRet = strPos0 + strPos1 + strPos2 + strPos3 + strPos6 +
+                     strPos7 + strPos10 + strPos11 + strPos14 + strPos15 +
+                     strPos4 + strPos5 + strPos8 + strPos9 + strPos12 +
+                     strPos13 + strPos16 + strPos19 + strPos17 + strPos20 +
+                     strPos22 + strPos18 + strPos21 + strPos23;
 
             return strRet;
         }
 
         /// <summary>
-        /// Reorders the 25 scanned characters into the layout the field slices expect. It reads
-        /// positions 0 to 24 and emits 24 of them; position 23 (str26 comes from index 23) is
-        /// included, so every index up to 23 must exist. A shorter string throws
-        /// ArgumentOutOfRangeException.
+        /// Reorders the first 24 of the 25 scanned characters into the layout the field slices
+        /// expect; strPosN holds the character at index N. Every index up to 23 must exist, so a
+        /// shorter string throws ArgumentOutOfRangeException.
         /// </summary>
         public static string OrdenarCodigoBarrasbTicket25(string pstrCodigoBarras)
         {
             int i = 0;
             string strRet = string.Empty;
-            string str3 = string.Empty;
-            string str4 = string.Empty;
-            string str5 = string.Empty;
-            string str6 = string.Empty;
-            string str7 = string.Empty;
-            string str8 = string.Empty;
-            string str9 = string.Empty;
-            string str10 = string.Empty;
-            string str11 = string.Empty;
-            string str12 = string.Empty;
-            string str13 = string.Empty;
-            string str14 = string.Empty;
-            string str15 = string.Empty;
-            string str16 = string.Empty;
-            string str17 = string.Empty;
-            string str18 = string.Empty;
-            string str19 = string.Empty;
-            string str20 = string.Empty;
-            string str21 = string.Empty;
-            string str22 = string.Empty;
-            string str23 = string.Empty;
-            string str24 = string.Empty;
-            string str25 = string.Empty;
-            string str26 = string.Empty;
+            string strPos0 = string.Empty;
+            string strPos1 = string.Empty;
+            string strPos2 = string.Empty;
+            string strPos3 = string.Empty;
+            string strPos4 = string.Empty;
+            string strPos5 = string.Empty;
+            string strPos6 = string.Empty;
+            string strPos7 = string.Empty;
+            string strPos8 = string.Empty;
+            string strPos9 = string.Empty;
+            string strPos10 = string.Empty;
+            string strPos11 = string.Empty;
+            string strPos12 = string.Empty;
+            string strPos13 = string.Empty;
+            string strPos14 = string.Empty;
+            string strPos15 = string.Empty;
+            string strPos16 = string.Empty;
+            string strPos17 = string.Empty;
+            string strPos18 = string.Empty;
+            string strPos19 = string.Empty;
+            string strPos20 = string.Empty;
+            string strPos21 = string.Empty;
+            string strPos22 = string.Empty;
+            string strPos23 = string.Empty;
             i = 0;
-            str3 = pstrCodigoBarras.Substring(i, 1);
+            strPos0 = pstrCodigoBarras.Substring(i, 1);
             i++;
-            str4 = pstrCodigoBarras.Substring(i, 1);
+            strPos1 = pstrCodigoBarras.Substring(i, 1);
             i++;
-            str5 = pstrCodigoBarras.Substring(i, 1);
+            strPos2 = pstrCodigoBarras.Substring(i, 1);
             i++;
-            str6 = pstrCodigoBarras.Substring(i, 1);
+            strPos3 = pstrCodigoBarras.Substring(i, 1);
             i++;
-            str7 = pstrCodigoBarras.Substring(i, 1);
+            strPos4 = pstrCodigoBarras.Substring(i, 1);
             i++;
-            str8 = pstrCodigoBarras.Substring(i, 1);
+            strPos5 = pstrCodigoBarras.Substring(i, 1);
             i++;
-            str9 = pstrCodigoBarras.Substring(i, 1);
+            strPos6 = pstrCodigoBarras.Substring(i, 1);
             i++;
-            str10 = pstrCodigoBarras.Substring(i, 1);
+            strPos7 = pstrCodigoBarras.Substring(i, 1);
             i++;
-            str11 = pstrCodigoBarras.Substring(i, 1);
+            strPos8 = pstrCodigoBarras.Substring(i, 1);
             i++;
-            str12 = pstrCodigoBarras.Substring(i, 1);
+            strPos9 = pstrCodigoBarras.Substring(i, 1);
             i++;
-            str13 = pstrCodigoBarras.Substring(i, 1);
+            strPos10 = pstrCodigoBarras.Substring(i, 1);
             i++;
-            str14 = pstrCodigoBarras.Substring(i, 1);
+            strPos11 = pstrCodigoBarras.Substring(i, 1);
             i++;
-            str15 = pstrCodigoBarras.Substring(i, 1);
+            strPos12 = pstrCodigoBarras.Substring(i, 1);
             i++;
-            str16 = pstrCodigoBarras.Substring(i, 1);
+            strPos13 = pstrCodigoBarras.Substring(i, 1);
             i++;
-            str17 = pstrCodigoBarras.Substring(i, 1);
+            strPos14 = pstrCodigoBarras.Substring(i, 1);
             i++;
-            str18 = pstrCodigoBarras.Substring(i, 1);
+            strPos15 = pstrCodigoBarras.Substring(i, 1);
             i++;
-            str19 = pstrCodigoBarras.Substring(i, 1);
+            strPos16 = pstrCodigoBarras.Substring(i, 1);
             i++;
-            str20 = pstrCodigoBarras.Substring(i, 1);
+            strPos17 = pstrCodigoBarras.Substring(i, 1);
             i++;
-            str21 = pstrCodigoBarras.Substring(i, 1);
+            strPos18 = pstrCodigoBarras.Substring(i, 1);
             i++;
-            str22 = pstrCodigoBarras.Substring(i, 1);
+            strPos19 = pstrCodigoBarras.Substring(i, 1);
             i++;
-            str23 = pstrCodigoBarras.Substring(i, 1);
+            strPos20 = pstrCodigoBarras.Substring(i, 1);
             i++;
-            str24 = pstrCodigoBarras.Substring(i, 1);
+            strPos21 = pstrCodigoBarras.Substring(i, 1);
             i++;
-            str25 = pstrCodigoBarras.Substring(i, 1);
+            strPos22 = pstrCodigoBarras.Substring(i, 1);
             i++;
-            str26 = pstrCodigoBarras.Substring(i, 1);
-            strRet = str7 + str8 + str12 + str14 + str16 + str11 + str6 + str21 + str19 + str5;
-            strRet = strRet + str15 + str13 + str18 + str4 + str20 + str9 + str24 + str23;
-            strRet = strRet + str22 + str25 + str10 + str17 + str26 + str3;
+            strPos23 = pstrCodigoBarras.Substring(i, 1);
+            strRet = strPos4 + strPos5 + strPos9 + strPos11 + strPos13 + strPos8 + strPos3 + strPos18 + strPos16 + strPos2;
+            strRet = strRet + strPos12 + strPos10 + strPos15 + strPos1 + strPos17 + strPos6 + strPos21 + strPos20;
+            strRet = strRet + strPos19 + strPos22 + strPos7 + strPos14 + strPos23 + strPos0;
             return strRet;
         }
 
@@ -1743,69 +1738,69 @@ namespace bAccessPhone.Negocio
         {
             int i = 0;
             string strRet = string.Empty;
-            string str3 = string.Empty;
-            string str4 = string.Empty;
-            string str5 = string.Empty;
-            string str6 = string.Empty;
-            string str7 = string.Empty;
-            string str8 = string.Empty;
-            string str9 = string.Empty;
-            string str10 = string.Empty;
-            string str11 = string.Empty;
-            string str12 = string.Empty;
-            string str13 = string.Empty;
-            string str14 = string.Empty;
-            string str15 = string.Empty;
-            string str16 = string.Empty;
-            string str17 = string.Empty;
-            string str18 = string.Empty;
-            string str19 = string.Empty;
-            string str20 = string.Empty;
-            string str21 = string.Empty;
-            string str22 = string.Empty;
+            string strPos0 = string.Empty;
+            string strPos1 = string.Empty;
+            string strPos2 = string.Empty;
+            string strPos3 = string.Empty;
+            string strPos4 = string.Empty;
+            string strPos5 = string.Empty;
+            string strPos6 = string.Empty;
+            string strPos7 = string.Empty;
+            string strPos8 = string.Empty;
+            string strPos9 = string.Empty;
+            string strPos10 = string.Empty;
+            string strPos11 = string.Empty;
+            string strPos12 = string.Empty;
+            string strPos13 = string.Empty;
+            string strPos14 = string.Empty;
+            string strPos15 = string.Empty;
+            string strPos16 = string.Empty;
+            string strPos17 = string.Empty;
+            string strPos18 = string.Empty;
+            string strPos19 = string.Empty;
             i = 0;
-            str3 = pstrCodigoBarras.Substring(i, 1);
+            strPos0 = pstrCodigoBarras.Substring(i, 1);
             i++;
-            str4 = pstrCodigoBarras.Substring(i, 1);
+            strPos1 = pstrCodigoBarras.Substring(i, 1);
             i++;
-            str5 = pstrCodigoBarras.Substring(i, 1);
+            strPos2 = pstrCodigoBarras.Substring(i, 1);
             i++;
-            str6 = pstrCodigoBarras.Substring(i, 1);
+            strPos3 = pstrCodigoBarras.Substring(i, 1);
             i++;
-            str7 = pstrCodigoBarras.Substring(i, 1);
+            strPos4 = pstrCodigoBarras.Substring(i, 1);
             i++;
-            str8 = pstrCodigoBarras.Substring(i, 1);
+            strPos5 = pstrCodigoBarras.Substring(i, 1);
             i++;
-            str9 = pstrCodigoBarras.Substring(i, 1);
+            strPos6 = pstrCodigoBarras.Substring(i, 1);
             i++;
-            str10 = pstrCodigoBarras.Substring(i, 1);
+            strPos7 = pstrCodigoBarras.Substring(i, 1);
             i++;
-            str11 = pstrCodigoBarras.Substring(i, 1);
+            strPos8 = pstrCodigoBarras.Substring(i, 1);
             i++;
-            str12 = pstrCodigoBarras.Substring(i, 1);
+            strPos9 = pstrCodigoBarras.Substring(i, 1);
             i++;
-            str13 = pstrCodigoBarras.Substring(i, 1);
+            strPos10 = pstrCodigoBarras.Substring(i, 1);
             i++;
-            str14 = pstrCodigoBarras.Substring(i, 1);
+            strPos11 = pstrCodigoBarras.Substring(i, 1);
             i++;
-            str15 = pstrCodigoBarras.Substring(i, 1);
+            strPos12 = pstrCodigoBarras.Substring(i, 1);
             i++;
-            str16 = pstrCodigoBarras.Substring(i, 1);
+            strPos13 = pstrCodigoBarras.Substring(i, 1);
             i++;
-            str17 = pstrCodigoBarras.Substring(i, 1);
+            strPos14 = pstrCodigoBarras.Substring(i, 1);
             i++;
-            str18 = pstrCodigoBarras.Substring(i, 1);
+            strPos15 = pstrCodigoBarras.Substring(i, 1);
             i++;
-            str19 = pstrCodigoBarras.Substring(i, 1);
+            strPos16 = pstrCodigoBarras.Substring(i, 1);
             i++;
-            str20 = pstrCodigoBarras.Substring(i, 1);
+            strPos17 = pstrCodigoBarras.Substring(i, 1);
             i++;
-            str21 = pstrCodigoBarras.Substring(i, 1);
+            strPos18 = pstrCodigoBarras.Substring(i, 1);
             i++;
-            str22 = pstrCodigoBarras.Substring(i, 1);
-            strRet = str6 + str7 + str10 + str12 + str14 + str9;
-            strRet = strRet + str5 + str18 + str16 + str4 + str13 + str11;
-            strRet = strRet + str15 + str3 + str17 + str8 + str21 + str20 + str19 + str22;
+            strPos19 = pstrCodigoBarras.Substring(i, 1);
+            strRet = strPos3 + strPos4 + strPos7 + strPos9 + strPos11 + strPos6;
+            strRet = strRet + strPos2 + strPos15 + strPos13 + strPos1 + strPos10 + strPos8;
+            strRet = strRet + strPos12 + strPos0 + strPos14 + strPos5 + strPos18 + strPos17 + strPos16 + strPos19;
             return strRet;
         }
 
@@ -2251,7 +2246,7 @@ namespace bAccessPhone.Negocio
             //   n[0]+n[2]+n[4]+n[6]+n[8]+n[10]+n[12]+n[14]+n[16]*3+n[1]+n[3]+n[5]+n[7]+n[9]+n[11]+n[13]+n[15]+n[16], y a eso le aplican un módulo 10.
             int iValor = 0;
             int iSuma = 0;
-            int iValor2 = 0;
+            int iTotal = 0;
             bool bRet = false;
             try
             {
@@ -2269,11 +2264,11 @@ namespace bAccessPhone.Negocio
                 }
                 iValor = iValor * 3;
 
-                iValor2 = iValor + iSuma;
+                iTotal = iValor + iSuma;
 
                 // A sum ending in 0 would give 10, which no single digit can equal, so it is
                 // folded to 0.
-                int res = 10 - iValor2 % 10;
+                int res = 10 - iTotal % 10;
                 if (res == 10) { res = 0; }
                 if (res == int.Parse(codigo.Substring(codigo.Length - 1, 1)))
                 {
@@ -2297,7 +2292,7 @@ namespace bAccessPhone.Negocio
         {
             int iValor = 0;
             int iSuma = 0;
-            int iValor2;
+            int iTotal;
             bool bRet = false;
             try
             {
@@ -2316,8 +2311,8 @@ namespace bAccessPhone.Negocio
                     }
                 }
                 iValor = iValor * 3;
-                iValor2 = iValor + iSuma;
-                int res = 10 - iValor2 % 10;
+                iTotal = iValor + iSuma;
+                int res = 10 - iTotal % 10;
                 if (res == 10) { res = 0; }
                 // The check digit itself must be decimal. A letter here makes int.Parse throw, and
                 // the catch returns false.
@@ -2491,7 +2486,7 @@ namespace bAccessPhone.Negocio
         {
             string Sql;
             List<CAccesosConControlRepetido> oListAccesos = new List<CAccesosConControlRepetido>();
-            List<CAccesosConControlRepetido> oListAccesos_2 = new List<CAccesosConControlRepetido>();
+            List<CAccesosConControlRepetido> oListAccesosLote = new List<CAccesosConControlRepetido>();
             try
             {
                 Sql = " Select acc.*, bControlRepetidos from CAccesos as acc " +
@@ -2513,12 +2508,12 @@ namespace bAccessPhone.Negocio
                       " LIMIT 20 ";
                 using (DACAccesos _DACAccesos = new DACAccesos())
                 {
-                    oListAccesos_2 = _DACAccesos.GetAccesosConControlRepetido(Sql);
+                    oListAccesosLote = _DACAccesos.GetAccesosConControlRepetido(Sql);
                 }
-                if (oListAccesos_2 != null)
+                if (oListAccesosLote != null)
                 {
-                    oListAccesos = Enumerable.Concat(oListAccesos, oListAccesos_2).ToList();
-                    oListAccesos_2.Clear();
+                    oListAccesos = Enumerable.Concat(oListAccesos, oListAccesosLote).ToList();
+                    oListAccesosLote.Clear();
                 }
 
                 // Rows with type -1 or -999 have no programming to join. They are sent only once
@@ -2527,20 +2522,20 @@ namespace bAccessPhone.Negocio
 
                 using (DACAccesos _DACAccesos = new DACAccesos())
                 {
-                    oListAccesos_2 = _DACAccesos.GetAccesosConControlRepetido(Sql);
+                    oListAccesosLote = _DACAccesos.GetAccesosConControlRepetido(Sql);
                 }
-                if (oListAccesos_2 != null)
+                if (oListAccesosLote != null)
                 {
-                    foreach (CAccesosConControlRepetido moListAccesos_2 in oListAccesos_2)
+                    foreach (CAccesosConControlRepetido moAcceso in oListAccesosLote)
                     {
                         // The one-minute cutoff is measured against the device clock at the time
                         // of the call.
-                        if (moListAccesos_2.Fecha < DateTime.Now.AddMinutes((double)-1))
+                        if (moAcceso.Fecha < DateTime.Now.AddMinutes(-1))
                         {
-                            oListAccesos.Add(moListAccesos_2);
+                            oListAccesos.Add(moAcceso);
                         }
                     }
-                    oListAccesos_2.Clear();
+                    oListAccesosLote.Clear();
                 }
 
                 Sql = " Select acc.*, bControlRepetidos from CAccesos_his as acc " +
@@ -2550,12 +2545,12 @@ namespace bAccessPhone.Negocio
 
                 using (DACAccesos _DACAccesos = new DACAccesos())
                 {
-                    oListAccesos_2 = _DACAccesos.GetAccesosConControlRepetido(Sql);
+                    oListAccesosLote = _DACAccesos.GetAccesosConControlRepetido(Sql);
                 }
-                if (oListAccesos_2 != null)
+                if (oListAccesosLote != null)
                 {
-                    oListAccesos = Enumerable.Concat(oListAccesos, oListAccesos_2).ToList();
-                    oListAccesos_2.Clear();
+                    oListAccesos = Enumerable.Concat(oListAccesos, oListAccesosLote).ToList();
+                    oListAccesosLote.Clear();
                 }
 
                 Sql = " Select acc.*, bControlRepetidos from CAccesos_his as acc " +
@@ -2565,12 +2560,12 @@ namespace bAccessPhone.Negocio
 
                 using (DACAccesos _DACAccesos = new DACAccesos())
                 {
-                    oListAccesos_2 = _DACAccesos.GetAccesosConControlRepetido(Sql);
+                    oListAccesosLote = _DACAccesos.GetAccesosConControlRepetido(Sql);
                 }
-                if (oListAccesos_2 != null)
+                if (oListAccesosLote != null)
                 {
-                    oListAccesos = Enumerable.Concat(oListAccesos, oListAccesos_2).ToList();
-                    oListAccesos_2.Clear();
+                    oListAccesos = Enumerable.Concat(oListAccesos, oListAccesosLote).ToList();
+                    oListAccesosLote.Clear();
                 }
 
                 Sql = " Select acc.*, 1 from CAccesos_his as acc" +
@@ -2580,19 +2575,19 @@ namespace bAccessPhone.Negocio
 
                 using (DACAccesos _DACAccesos = new DACAccesos())
                 {
-                    oListAccesos_2 = _DACAccesos.GetAccesosConControlRepetido(Sql);
+                    oListAccesosLote = _DACAccesos.GetAccesosConControlRepetido(Sql);
                 }
 
-                if (oListAccesos_2 != null)
+                if (oListAccesosLote != null)
                 {
-                    foreach (CAccesosConControlRepetido moListAccesos_2 in oListAccesos_2)
+                    foreach (CAccesosConControlRepetido moAcceso in oListAccesosLote)
                     {
-                        if (moListAccesos_2.Fecha < DateTime.Now.AddMinutes((double)-1))
+                        if (moAcceso.Fecha < DateTime.Now.AddMinutes(-1))
                         {
-                            oListAccesos.Add(moListAccesos_2);
+                            oListAccesos.Add(moAcceso);
                         }
                     }
-                    oListAccesos_2.Clear();
+                    oListAccesosLote.Clear();
                 }
 
                 return oListAccesos;
