@@ -64,8 +64,7 @@ namespace bAccessPhone.Droid
                             // counts as unplugged.
                             var usbCharge = chargePlug == (int)BatteryPlugged.Usb;
                             var acCharge = chargePlug == (int)BatteryPlugged.Ac;
-                            var wirelessCharge = false;
-                            wirelessCharge = chargePlug == (int)BatteryPlugged.Wireless;
+                            var wirelessCharge = chargePlug == (int)BatteryPlugged.Wireless;
 
                             bool cargando= usbCharge || acCharge || wirelessCharge;
                             
@@ -119,8 +118,7 @@ namespace bAccessPhone.Droid
                             var chargePlug = battery.GetIntExtra(BatteryManager.ExtraPlugged, -1);
                             var usbCharge = chargePlug == (int)BatteryPlugged.Usb;
                             var acCharge = chargePlug == (int)BatteryPlugged.Ac;
-                            var wirelessCharge = false;
-                            wirelessCharge = chargePlug == (int)BatteryPlugged.Wireless;
+                            var wirelessCharge = chargePlug == (int)BatteryPlugged.Wireless;
 
                             // No recognised plug means running on battery. Otherwise USB is
                             // checked first, then AC, then wireless.

@@ -102,7 +102,7 @@ namespace bAccessPhone.Formularios
 
             if (oNegAcceso.oAcceso.idTipoDocumento!= 0)
             {
-                BaseDatos.CTipoDocumentoJornada oTipoDoc = Negocio.NegAcceso.ObtenerTipoDocumento((long)oNegAcceso.oAcceso.idTipoDocumento, App.oConfiguracion);
+                BaseDatos.CTipoDocumentoJornada oTipoDoc = Negocio.NegAcceso.ObtenerTipoDocumento(oNegAcceso.oAcceso.idTipoDocumento, App.oConfiguracion);
                 if (oTipoDoc != null)
                 {
                     lbMensaje.Text = oTipoDoc.Descripcion;
@@ -466,10 +466,10 @@ namespace bAccessPhone.Formularios
             if (App.oConfiguracion.objXMLConfig.idLector > 0)
             {
                 DateTime dtFecha = DateTime.Now;
-                string codigoClicker = "CLK" + (App.oConfiguracion.objXMLConfig.idLector).ToString("00") + dtFecha.AddSeconds((double)(dtFecha.Second * -1)).ToFileTimeUtc().ToString().Substring(0, 11);
+                string codigoClicker = "CLK" + App.oConfiguracion.objXMLConfig.idLector.ToString("00") + dtFecha.AddSeconds(dtFecha.Second * -1).ToFileTimeUtc().ToString().Substring(0, 11);
                 Negocio.NegAcceso oNegAcceso = new Negocio.NegAcceso();
                 oNegAcceso.oAcceso = new BaseDatos.CAccesos(App.oConfiguracion.objXMLConfig.idLector, codigoClicker);
-                oNegAcceso.oAcceso.Fecha = dtFecha.AddSeconds((double)(dtFecha.Second * -1));
+                oNegAcceso.oAcceso.Fecha = dtFecha.AddSeconds(dtFecha.Second * -1);
                 oNegAcceso.oAcceso.idJornada = App.oConfiguracion.objXMLConfig.idJornada;
                 oNegAcceso.oAcceso.idPuerta = App.oConfiguracion.objXMLConfig.idPuerta;
                 oNegAcceso.idMotivo = 0;
@@ -482,11 +482,11 @@ namespace bAccessPhone.Formularios
                 oNegAcceso.oAcceso.Online = false;
                 oNegAcceso.oAcceso.numAccesos = 1;
 
-                oNegAcceso.oAcceso.idTipoAcceso = 2;
+                oNegAcceso.oAcceso.idTipoAcceso = (int)Negocio.NegAcceso.mnuTipoAcceso.Salida;
 
                 if (App.oConfiguracion.objXMLConfig.iLectorModo == 1)
                 {
-                    oNegAcceso.oAcceso.idTipoAcceso = 1;
+                    oNegAcceso.oAcceso.idTipoAcceso = (int)Negocio.NegAcceso.mnuTipoAcceso.Entrada;
                 }
                 oNegAcceso.ActualizaContadorClicker();
 
@@ -651,7 +651,7 @@ namespace bAccessPhone.Formularios
                     {
                         App.oConfiguracion.objXMLConfig.idLector = long.Parse(codigo.Substring(4, 3));
                     }
-                    App.oConfiguracion.objXMLConfig.IPServidor = codigo.Substring(7, iLenIP).ToString();                    
+                    App.oConfiguracion.objXMLConfig.IPServidor = codigo.Substring(7, iLenIP);                    
                     App.oConfiguracion.objXMLConfig.iPuertoServidor = int.Parse(codigo.Substring(iLenIP+7, 4));
 
                     BaseDatos.CConfiguracion oConfTemp;
@@ -709,7 +709,7 @@ namespace bAccessPhone.Formularios
                 }
                 else if (codigo.Substring(0,9).ToLower() == "binarysvr")
                 {
-                    App.oConfiguracion.objXMLConfig.IPServidor = codigo.Substring(9).ToString();
+                    App.oConfiguracion.objXMLConfig.IPServidor = codigo.Substring(9);
                     using (BaseDatos.DACConfiguracion o = new BaseDatos.DACConfiguracion())
                     {
                         o.UpdateConfiguracion(App.oConfiguracion.objXMLConfig);

@@ -801,7 +801,7 @@ namespace bAccessPhone.Negocio
                 {
                     _DACComunL.ExecuteSQL(lSql);
                 }
-                oAcceso.idTipoAcceso = 2;
+                oAcceso.idTipoAcceso = (int)mnuTipoAcceso.Salida;
                 AgregaAcceso();
             }
             catch
@@ -845,7 +845,7 @@ namespace bAccessPhone.Negocio
                 if (oAcceso.idTipoDocumento != -1)
                 {
                     idTipoIncidencia = mnuIncidencia.Valida;
-                    oAcceso.idTipoAcceso = 1;
+                    oAcceso.idTipoAcceso = (int)mnuTipoAcceso.Entrada;
                     try
                     {
                         if (bControlRepetidos == true)
